@@ -1,0 +1,29 @@
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
+using System;
+using Portals.ObroLin.SharedKernel.Application;
+using Microsoft.Extensions.Logging;
+using Portals.ObroLin.Core.SubDomain.Commands.Authentication;
+using Portals.ObroLin.Core.SubDomain.Commands.EngineeringProposals;
+using Portals.ObroLin.Core.GoogleDrive.Services;
+
+namespace Portals.ObroLin.Core
+{
+    internal class ApplicationModule : IApplicationModule
+    {
+        public void ConfigureServices(IServiceCollection services)
+        {
+            services.AddLogging(configure =>
+            {
+                configure.AddObroLinLogger();
+            });
+            services.AddTransient<IConfirmEmailHelper, ConfirmEmailHelper>();
+            services.AddTransient<IFilePathProvider, WebFilePathProvider>();
+            services.AddTransient<IGoogleDriveService, GoogleDriveService>();
+        }
+
+        public void Configure(IApplicationBuilder app, IServiceProvider serviceProvider)
+        {
+        }
+    }
+}

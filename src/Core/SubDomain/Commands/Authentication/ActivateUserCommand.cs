@@ -1,0 +1,29 @@
+using MediatR;
+using Microsoft.AspNetCore.Identity;
+using Portals.ObroLin.Core.Authentication.Entities;
+using Portals.ObroLin.Core.Resources;
+using Portals.ObroLin.SharedKernel.CQRS;
+using Portals.ObroLin.SharedKernel.Domain.CQRS;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Portals.ObroLin.Core.SubDomain.Commands.Authentication
+{
+    internal class ActivateUserCommandHandler : ICommandHandler<ActivateUserCommand>
+    {
+        private readonly UserManager<User> _userManager;
+
+        public ActivateUserCommandHandler(UserManager<User> userManager)
+        {
+            _userManager = userManager;
+        }
+
+        public async Task<CommandResult> Handle(ActivateUserCommand request, CancellationToken cancellationToken)
+        {
+            var user = await _userManager.FindByIdAsync(request.Id.ToString());
+            user.IsEnabled = true;
+            await _userManager.UpdateAsync(user);
+            return CommandResult.Success();
+        }
+    }
+}

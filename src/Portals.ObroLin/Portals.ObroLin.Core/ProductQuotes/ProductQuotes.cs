@@ -1,0 +1,6 @@
+using MediatR;
+
+namespace Portals.ObroLin.Core.ProductQuotes
+{
+    public enum ProductQuoteStatus { Submitted = 1, UnderReview = 2, Quoted = 3 }
+}

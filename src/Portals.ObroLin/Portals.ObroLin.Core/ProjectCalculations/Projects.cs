@@ -1,0 +1,4 @@
+namespace Portals.ObroLin.Core.Projects
+{
+    public enum ProjectStatus { Active = 1, OnHold, Completed }
+}

@@ -1,0 +1,11 @@
+namespace Portals.ObroLin.Core.SubDomain.Queries.Analytics
+{
+    public class ProjectCalculationChartsDto
+    {
+
+        public AnalyticsChartDto TotalSavingsChart { get; set; }
+
+        public AnalyticsChartDto NewProjectsChart { get; set; }
+
+    }
+}

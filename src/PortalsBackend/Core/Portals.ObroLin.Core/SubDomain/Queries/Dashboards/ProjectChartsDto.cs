@@ -1,0 +1,11 @@
+namespace Portals.ObroLin.Core.SubDomain.Queries.Analytics
+{
+    public class ProjectChartsDto
+    {
+
+        public AnalyticsChartDto ValueChart { get; set; }
+
+        public AnalyticsChartDto NewProjectsChart { get; set; }
+
+    }
+}
