@@ -6,6 +6,8 @@ using Microsoft.Extensions.Logging;
 using Portals.ObroLin.Core.SubDomain.Commands.Authentication;
 using Portals.ObroLin.Core.SubDomain.Commands.EngineeringProposals;
 using Portals.ObroLin.Core.GoogleDrive.Services;
+using Portals.ObroLin.Core.Communication.Repositories;
+using Portals.ObroLin.Core.Region.Services;
 
 namespace Portals.ObroLin.Core
 {
@@ -20,6 +22,9 @@ namespace Portals.ObroLin.Core
             services.AddTransient<IConfirmEmailHelper, ConfirmEmailHelper>();
             services.AddTransient<IFilePathProvider, WebFilePathProvider>();
             services.AddTransient<IGoogleDriveService, GoogleDriveService>();
+            services.AddTransient<IEmailTemplateRepository, EmailTemplateRepository>();
+            services.AddTransient<ISmsTemplateRepository, SmsTemplateRepository>();
+            services.AddTransient<IZipCodeLookupService, DummyZipCodeLookupService>();
         }
 
         public void Configure(IApplicationBuilder app, IServiceProvider serviceProvider)

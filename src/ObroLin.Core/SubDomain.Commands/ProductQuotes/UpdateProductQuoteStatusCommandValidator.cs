@@ -1,6 +1,5 @@
 using FluentValidation;
 using Portals.ObroLin.Core.ProductQuotes;
-using Portals.ObroLin.Core.Utilities;
 using Portals.ObroLin.SharedKernel.Domain.CQRS;
 
 namespace Portals.ObroLin.Core.SubDomain.Commands.ProductQuotes

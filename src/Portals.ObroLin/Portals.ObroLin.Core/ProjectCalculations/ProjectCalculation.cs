@@ -1,5 +1,4 @@
 using System;
-using Portals.ObroLin.Core.ProjectCalcuations.Entities;
 
 namespace Portals.ObroLin.Core.ProjectCalcuations
 {
@@ -15,6 +14,8 @@ namespace Portals.ObroLin.Core.ProjectCalcuations
         Prefilled = 1,
         Filled = 2,
         Calcuated = 3,
+        Constant = 4,
+        Formula = 5,
     }
 
     public enum ProjectCalculationActors
@@ -24,6 +25,7 @@ namespace Portals.ObroLin.Core.ProjectCalcuations
         GC = 3,
         Factory = 4,
         Admin = 5,
+        Artist = 6,
     }
 
     public enum ProjectCalculationStatus

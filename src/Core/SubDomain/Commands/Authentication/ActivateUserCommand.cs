@@ -1,7 +1,6 @@
 using MediatR;
 using Microsoft.AspNetCore.Identity;
 using Portals.ObroLin.Core.Authentication.Entities;
-using Portals.ObroLin.Core.Resources;
 using Portals.ObroLin.SharedKernel.CQRS;
 using Portals.ObroLin.SharedKernel.Domain.CQRS;
 using System.Threading;

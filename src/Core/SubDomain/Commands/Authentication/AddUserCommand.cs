@@ -5,7 +5,6 @@ using Portals.ObroLin.Core.Authentication.Entities;
 using Portals.ObroLin.Core.Authentication.ValueObjects;
 using Portals.ObroLin.Core.Companies.Entities;
 using Portals.ObroLin.Core.Region.Entities;
-using Portals.ObroLin.Core.Resources;
 using Portals.ObroLin.SharedKernel.Authentication;
 using Portals.ObroLin.SharedKernel.CQRS;
 using Portals.ObroLin.SharedKernel.Domain.CQRS;

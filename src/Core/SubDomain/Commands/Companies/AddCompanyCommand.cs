@@ -1,7 +1,6 @@
 using FluentValidation;
 using MediatR;
 using Portals.ObroLin.Core.Companies.Entities;
-using Portals.ObroLin.Core.Resources;
 using Portals.ObroLin.SharedKernel.CQRS;
 using Portals.ObroLin.SharedKernel.Domain.CQRS;
 using Portals.ObroLin.SharedKernel.Domain.Entities;

@@ -1,6 +1,5 @@
 using FluentValidation;
 using Portals.ObroLin.Core.Companies.Entities;
-using Portals.ObroLin.Core.Resources;
 using Portals.ObroLin.SharedKernel.CQRS;
 using Portals.ObroLin.SharedKernel.Domain.CQRS;
 using Portals.ObroLin.SharedKernel.Domain.Entities;

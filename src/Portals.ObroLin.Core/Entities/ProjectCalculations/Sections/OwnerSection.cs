@@ -1,5 +1,4 @@
 using Portals.ObroLin.SharedKernel.Domain.ValueObjects;
-using Portals.ObroLin.SharedKernel.Exceptions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -94,7 +94,7 @@ namespace Portals.ObroLin.Core.SubDomain.Queries.Authentication
             if (query.CompanyId.HasValue)
                 further = further.And(userCompanyFilter);
 
-            if (query.CompanyType != CompanyType.None)
+            if (query.CompanyType != CompanyType.Unselected)
                 further = further.And(companyTypefilter);
 
             if (string.IsNullOrWhiteSpace(query.Value))

@@ -1,15 +1,12 @@
 using MediatR;
 using Microsoft.Extensions.Logging;
 using Portals.ObroLin.Core.Authentication.Entities;
-using Portals.ObroLin.Core.DetailLibraries.Entities;
 using Portals.ObroLin.Core.EngineeringProposals;
 using Portals.ObroLin.Core.ProductQuotes;
 using Portals.ObroLin.Core.Projects;
-using Portals.ObroLin.Core.ProjectSpecifications;
 using Portals.ObroLin.Core.Requests.Entities;
 using Portals.ObroLin.SharedKernel.CQRS;
 using Portals.ObroLin.SharedKernel.Domain.Entities;
-using Portals.ObroLin.SharedKernel.Domain.Exceptions;
 using Portals.ObroLin.SharedKernel.Domain.Repositories;
 using System;
 using System.Linq;

@@ -69,9 +69,9 @@ namespace Portals.ObroLin.Core.SubDomain.Queries.Requests
 
         public int TelroriaNo { get; set; }
 
-        public Companies.Entities.CompanyType CompanyType { get; set; }
+        public Core.Companies.Entities.CompanyType CompanyType { get; set; }
 
-        public static CompanyDto FromDomain(Companies.Entities.Company company)
+        public static CompanyDto FromDomain(Core.Companies.Entities.Company company)
         {
             return new CompanyDto { CompanyType = company.CompanyType, Id = company.Id, Name = company.Name, TelroriaNo = company.SerialNumber };
         }

@@ -1,9 +1,7 @@
 using Portals.ObroLin.SharedKernel.Communication.Email;
-using Portals.ObroLin.SharedKernel.Contract;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Portals.ObroLin.SharedKernel.Jobs;
-using Portals.ObroLin.SharedKernel.Jobs.SendEmail;
 using Portals.ObroLin.SharedKernel.Helpers;
 using Portals.ObroLin.Core.Authentication.Entities;
 using System;

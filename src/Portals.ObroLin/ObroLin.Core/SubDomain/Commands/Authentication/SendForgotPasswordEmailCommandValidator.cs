@@ -2,7 +2,6 @@ using FluentValidation;
 using Microsoft.AspNetCore.Identity;
 using Portals.ObroLin.Core.Authentication.Entities;
 using Portals.ObroLin.Core.Companies.Entities;
-using Portals.ObroLin.SharedKernel.Contract;
 using System.Threading;
 using System.Threading.Tasks;
 

@@ -1,7 +1,6 @@
 using FluentValidation;
 using Microsoft.AspNetCore.Identity;
 using Portals.ObroLin.Core.Authentication.Entities;
-using Portals.ObroLin.SharedKernel.Contract;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

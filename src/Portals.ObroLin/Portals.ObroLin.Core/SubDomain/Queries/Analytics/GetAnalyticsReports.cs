@@ -57,7 +57,7 @@ namespace Portals.ObroLin.Core.SubDomain.Queries.Analytics
 
         public async Task<IEnumerable<ReportDto>> Handle(GetAnalyticsReports request, CancellationToken cancellationToken)
             => (await _reportsRepository
-                .GetAllAsync(new[] {new SortingField(nameof(Report.CreationDate), SortDirection.DESC)}))
+                .GetAllAsync(new[] {new SortingField(nameof(Report.CreationDate), SortDirection.Desc)}))
             .Select(ReportDto.FromDomain);
     }
 }

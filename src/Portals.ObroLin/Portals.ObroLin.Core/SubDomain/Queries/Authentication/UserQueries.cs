@@ -1,8 +1,5 @@
 using MediatR;
-using Portals.ObroLin.Core.Interfaces;
-using Portals.ObroLin.Core.SubDomain.MessagePublishers;
 using Portals.ObroLin.Core.Projects;
-using Portals.ObroLin.Core.Project;
 using Portals.ObroLin.Core.Requests;
 using Portals.ObroLin.Core.Authentication.Entities;
 using Portals.ObroLin.Core.Authentication;

@@ -1,8 +1,5 @@
 using MediatR;
 using Portals.ObroLin.Core.DetailLibrary.Entities;
-using Portals.ObroLin.Core.DetailLibrary.Entities.FieldData;
-using Portals.ObroLin.Core.DetailLibrary.Entities.ProductGroup;
-using Portals.ObroLin.Core.SubDomain.MessagePublishers;
 using Portals.ObroLin.Core.SubDomain.Queries.Requests;
 using Microsoft.Extensions.Logging;
 

@@ -6,7 +6,6 @@ using Portals.ObroLin.Core.Authentication.Entities;
 using Portals.ObroLin.Core.Communication.Repositories;
 using Portals.ObroLin.Core.Requests.Entities;
 using Portals.ObroLin.SharedKernel.Authentication;
-using Portals.ObroLin.SharedKernel.Configuration;
 using Portals.ObroLin.SharedKernel.Communication.Email;
 using Portals.ObroLin.SharedKernel.CQRS;
 using Portals.ObroLin.SharedKernel.Domain.CQRS;

@@ -1,0 +1,8 @@
+using MediatR;
+
+namespace Portals.ObroLin.SharedKernel.Domain.Events
+{
+    public abstract class DomainEvent : INotification
+    {
+    }
+}
