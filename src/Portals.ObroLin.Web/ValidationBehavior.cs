@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using FluentValidation;
+using FluentValidation.Results;
+using MediatR;
+using Portals.ObroLin.SharedKernel.Domain.CQRS;
+
+namespace Portals.ObroLin.Web
+{
+    public class ValidationBehavior<TRequest, TResponse> : IPipelineBehavior<TRequest, TResponse> where TRequest : notnull
+    {
+        private readonly IEnumerable<IValidator<TRequest>> _validators;
+
+        public ValidationBehavior(IEnumerable<IValidator<TRequest>> validators)
+        {
+            _validators = validators;
+        }
+
+        public async Task<TResponse> Handle(TRequest request, RequestHandlerDelegate<TResponse> next, CancellationToken cancellationToken)
+        {
+            var failures = new List<ValidationFailure>();
+            foreach (var validator in _validators)
+            {
+                failures.AddRange((await validator.ValidateAsync(request, cancellationToken)).Errors);
+            }
+
+            if (failures.Count == 0)
+            {
+                return await next();
+            }
+
+            if (typeof(TResponse) == typeof(CommandResult))
+            {
+                return (TResponse)(object)CommandResult.Failure(failures.Select(f => f.ErrorMessage));
+            }
+
+            throw new ValidationException(failures);
+        }
+    }
+}

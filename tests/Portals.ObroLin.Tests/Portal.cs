@@ -1,0 +1,45 @@
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Text.Json;
+using System.Threading.Tasks;
+
+namespace Portals.ObroLin.Tests
+{
+    public static class Portal
+    {
+        public static readonly object Address = new { phone = "555-0100", cityName = "NYC", zipCode = "10002", countryId = 1, stateId = 33 };
+
+        public static async Task<Guid> CreateCompany(HttpClient admin, string name, string companyType)
+        {
+            (await admin.PostJson("/api/companies", new { name, companyType, telroriaNo = "T-" + name })).EnsureSuccessStatusCode();
+            var companies = await admin.GetJson($"/api/companies?companyType={companyType}&searchTerm={Uri.EscapeDataString(name)}");
+            return companies.EnumerateArray().Single(c => c.GetProperty("name").GetString() == name).GetProperty("id").GetGuid();
+        }
+
+        public static async Task<Guid> CreateUser(HttpClient admin, string email, Guid companyId, string password = "User#2026")
+        {
+            (await admin.PostJson("/api/users", new { firstName = "First", lastName = email.Split('@')[0], email, password, companyId, isEnabled = true, address = Address })).EnsureSuccessStatusCode();
+            return (await FindUser(admin, email)).GetProperty("id").GetGuid();
+        }
+
+        public static async Task<JsonElement> FindUser(HttpClient admin, string email)
+        {
+            var users = await admin.GetJson($"/api/users?fieldName=Email&value={Uri.EscapeDataString(email)}");
+            return users.EnumerateArray().Single(u => u.GetProperty("email").GetString() == email);
+        }
+
+        public static async Task<JsonElement> CreateAcceptedRequest(HttpClient admin, HttpClient anonymous, string email)
+        {
+            (await anonymous.PostJson("/api/requests", new { firstName = "Ann", lastName = email.Split('@')[0], email, companyName = "Lee Build", companyType = "Client", projectName = "Tower A", zipCode = "10002", stateCode = "NY", city = "NYC" })).EnsureSuccessStatusCode();
+            var id = (await FindRequest(admin, email)).GetProperty("id").GetGuid();
+            (await admin.PostAsync($"/api/requests/{id}/accept", null)).EnsureSuccessStatusCode();
+            return await FindRequest(admin, email);
+        }
+
+        public static async Task<JsonElement> FindRequest(HttpClient admin, string email)
+        {
+            return (await admin.GetJson("/api/requests")).EnumerateArray().Single(r => r.GetProperty("email").GetString() == email);
+        }
+    }
+}
