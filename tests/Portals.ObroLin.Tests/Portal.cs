@@ -3,6 +3,8 @@ using System.Linq;
 using System.Net.Http;
 using System.Text.Json;
 using System.Threading.Tasks;
+using Microsoft.Extensions.DependencyInjection;
+using Portals.ObroLin.Web.Data;
 
 namespace Portals.ObroLin.Tests
 {
@@ -35,6 +37,16 @@ namespace Portals.ObroLin.Tests
             var id = (await FindRequest(admin, email)).GetProperty("id").GetGuid();
             (await admin.PostAsync($"/api/requests/{id}/accept", null)).EnsureSuccessStatusCode();
             return await FindRequest(admin, email);
+        }
+
+        public static async Task Store(PortalFactory factory, params object[] entities)
+        {
+            using (var scope = factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<ObroLinDbContext>();
+                context.AddRange(entities);
+                await context.SaveChangesAsync();
+            }
         }
 
         public static async Task<JsonElement> FindRequest(HttpClient admin, string email)
