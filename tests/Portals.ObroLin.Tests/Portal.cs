@@ -3,7 +3,9 @@ using System.Linq;
 using System.Net.Http;
 using System.Text.Json;
 using System.Threading.Tasks;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.DependencyInjection;
+using Portals.ObroLin.Core.ProjectCalcuations;
 using Portals.ObroLin.Web.Data;
 
 namespace Portals.ObroLin.Tests
@@ -46,6 +48,30 @@ namespace Portals.ObroLin.Tests
                 var context = scope.ServiceProvider.GetRequiredService<ObroLinDbContext>();
                 context.AddRange(entities);
                 await context.SaveChangesAsync();
+            }
+        }
+
+        public static async Task<ProjectCalculation> StoreCalculation(PortalFactory factory, string projectName)
+        {
+            using (var scope = factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<ObroLinDbContext>();
+                var bluePrints = await context.Set<PropertyBluePrint>().ToListAsync();
+                var calculation = ProjectCalculation.GetEmpty(bluePrints.Count > 0 ? bluePrints : ProjectCalculationTests.BluePrints());
+                calculation.ProjectName = projectName;
+                calculation.OwnerInfo.ProjectCalculationId = calculation.GCInfo.ProjectCalculationId = calculation.FactoryInfo.ProjectCalculationId = calculation.Id;
+                context.Add(calculation);
+                await context.SaveChangesAsync();
+                return calculation;
+            }
+        }
+
+        public static async Task Backdate(PortalFactory factory, string table, Guid id, DateTime creationDate)
+        {
+            using (var scope = factory.Services.CreateScope())
+            {
+                var context = scope.ServiceProvider.GetRequiredService<ObroLinDbContext>();
+                await context.Database.ExecuteSqlRawAsync($"UPDATE \"{table}\" SET \"CreationDate\" = {{0}} WHERE \"Id\" = {{1}}", creationDate, id.ToString().ToUpperInvariant());
             }
         }
 

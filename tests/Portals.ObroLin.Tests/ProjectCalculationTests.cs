@@ -22,7 +22,7 @@ namespace Portals.ObroLin.Tests
             { PropertyNames.SiteAndSub.AveWeatherDelayPerMonth, "4.33" },
         };
 
-        private static IEnumerable<PropertyBluePrint> BluePrints()
+        internal static IEnumerable<PropertyBluePrint> BluePrints()
         {
             return typeof(PropertyNames).GetNestedTypes()
                 .SelectMany(t => t.GetFields(BindingFlags.Public | BindingFlags.Static))

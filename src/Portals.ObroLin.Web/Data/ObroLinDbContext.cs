@@ -94,8 +94,8 @@ namespace Portals.ObroLin.Web.Data
             builder.Entity<EngineeringProposal>(b =>
             {
                 b.OwnsOne(e => e.QuoteFile);
-                b.OwnsMany(e => e.PanelSpecifications);
-                b.OwnsMany(e => e.Drawings);
+                b.OwnsMany(e => e.PanelSpecifications, o => o.HasKey(o.Property<Guid>("Id").Metadata.Name));
+                b.OwnsMany(e => e.Drawings, o => o.HasKey(o.Property<Guid>("Id").Metadata.Name));
                 b.HasOne(e => e.EngineeringManager).WithMany().HasForeignKey(e => e.EngineeringManagerId);
                 b.HasOne(e => e.User).WithMany();
             });
@@ -119,7 +119,7 @@ namespace Portals.ObroLin.Web.Data
             });
             builder.Entity<ProjectCalculationUser>(b =>
             {
-                b.HasOne(u => u.ProjectCalculation).WithMany().HasForeignKey(u => u.ProjectCalculationId);
+                b.Ignore(u => u.ProjectCalculation);
                 b.HasOne(u => u.User).WithMany().HasForeignKey(u => u.UserId);
             });
             builder.Entity<ProjectCalculationOwner>();
@@ -135,7 +135,7 @@ namespace Portals.ObroLin.Web.Data
             builder.Entity<LogEntry>();
             builder.Entity<AutoHistoryEntry>();
 
-            foreach (var key in builder.Model.GetEntityTypes().Select(e => e.FindPrimaryKey()).Where(k => k?.Properties.Count == 1 && k.Properties[0].ClrType == typeof(Guid)))
+            foreach (var key in builder.Model.GetEntityTypes().Where(e => !e.IsOwned()).Select(e => e.FindPrimaryKey()).Where(k => k?.Properties.Count == 1 && k.Properties[0].ClrType == typeof(Guid)))
             {
                 key.Properties[0].ValueGenerated = ValueGenerated.Never;
             }
