@@ -55,5 +55,19 @@ namespace Portals.ObroLin.Tests
             Assert.Contains("Cannot delete a company with existing employees.", await deleted.Content.ReadAsStringAsync());
             Assert.Equal("Staffed Co", (await admin.GetJson($"/api/companies/{id}")).GetProperty("name").GetString());
         }
+    
+        [Fact]
+        public async Task SearchMatchesNameOrTelroriaNumberAndSkipsCompaniesWithoutOne()
+        {
+            var admin = await _factory.SignedInClient();
+            (await admin.PostJson("/api/companies", new { name = "Unnumbered Builders", companyType = "Affiliate" })).EnsureSuccessStatusCode();
+            (await admin.PostJson("/api/companies", new { name = "Numbered Builders", companyType = "Affiliate", telroriaNo = "ZX-77" })).EnsureSuccessStatusCode();
+
+            var byNumber = await admin.GetJson("/api/companies?companyType=Affiliate&searchTerm=ZX-7");
+            var byName = await admin.GetJson("/api/companies?companyType=Affiliate&searchTerm=unnumbered");
+
+            Assert.Equal("Numbered Builders", byNumber.EnumerateArray().Single().GetProperty("name").GetString());
+            Assert.Equal("Unnumbered Builders", byName.EnumerateArray().Single().GetProperty("name").GetString());
+        }
     }
 }

@@ -22,6 +22,7 @@ namespace Portals.ObroLin.Tests
 
         protected override void ConfigureWebHost(IWebHostBuilder builder)
         {
+            builder.UseEnvironment("Production");
             builder.UseSetting("ConnectionStrings:Portal", $"Data Source={Path.Combine(Root, "portal.db")}");
             builder.UseSetting("Email:PickupDirectory", MailDirectory);
             builder.UseSetting("GoogleDrive:BaseUri", Path.Combine(Root, "drive"));

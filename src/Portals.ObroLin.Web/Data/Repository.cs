@@ -49,6 +49,18 @@ namespace Portals.ObroLin.Web.Data
 
         public void Delete(TKey id) => Delete(_context.Set<T>().Find(id));
 
+        private static bool MatchesWithNullsAsFalse(Func<T, bool> matches, T item)
+        {
+            try
+            {
+                return matches(item);
+            }
+            catch (NullReferenceException)
+            {
+                return false;
+            }
+        }
+
         private async Task<List<T>> Where(Expression<Func<T, bool>> predicate)
         {
             try
@@ -57,7 +69,8 @@ namespace Portals.ObroLin.Web.Data
             }
             catch (InvalidOperationException)
             {
-                return (await _context.Set<T>().ToListAsync()).Where(predicate.Compile()).ToList();
+                var matches = predicate.Compile();
+                return (await _context.Set<T>().ToListAsync()).Where(item => MatchesWithNullsAsFalse(matches, item)).ToList();
             }
         }
     }
