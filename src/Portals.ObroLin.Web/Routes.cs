@@ -32,6 +32,7 @@ using Portals.ObroLin.Core.SubDomain.Queries.Products;
 using Portals.ObroLin.Core.SubDomain.Queries.Projects;
 using Portals.ObroLin.Core.SubDomain.Queries.Requests;
 using Portals.ObroLin.SharedKernel.Domain.CQRS;
+using Portals.ObroLin.SharedKernel.Domain.Entities;
 
 namespace Portals.ObroLin.Web
 {
@@ -109,6 +110,12 @@ namespace Portals.ObroLin.Web
             api.MapGet("/analytics/data/projects", (IMediator m) => Send(m, new GetDataByCreationDateQuery<ProjectDto>()));
             api.MapGet("/analytics/data/project-calculations", (IMediator m) => Send(m, new GetDataByCreationDateQuery<MiniProjectCalculationDto>()));
 
+            MapCharts<EngineeringProposal>(api, "engineering-proposals");
+            MapCharts<ProductQuote>(api, "product-quotes");
+            MapCharts<Project>(api, "projects");
+            MapCharts<ProjectCalculation>(api, "project-calculations");
+            api.MapGet("/analytics/charts/engineering-proposals-value", (IMediator m) => Send(m, new GetEngineeringProposalsValueAnalyticsChartQuery()));
+
             api.MapGet("/logs", (IMediator m) => Send(m, new GetTodayLogsQuery()));
             api.MapGet("/history", ([AsParameters] GetAutoHistoryQuery q, IMediator m) => Send(m, q));
 
@@ -119,6 +126,12 @@ namespace Portals.ObroLin.Web
                 var (file, name, mime) = await drive.DownloadFile(id);
                 return Results.File(file, mime, name);
             });
+        }
+
+        private static void MapCharts<TEntity>(RouteGroupBuilder api, string kind) where TEntity : IEntity
+        {
+            api.MapGet($"/analytics/charts/{kind}", (IMediator m) => Send(m, new GetAnalyticsChartQuery<TEntity>()));
+            api.MapGet($"/analytics/stats/{kind}", (IMediator m) => Send(m, new GetOverallStatsQuery<TEntity>()));
         }
 
         private static async Task<IResult> Login(LoginRequest request, SignInManager<User> signInManager)
