@@ -6,6 +6,8 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Identity;
 using Microsoft.Extensions.DependencyInjection;
 using Portals.ObroLin.Core.Authentication.Entities;
+using Portals.ObroLin.Core.ProjectCalcuations;
+using Portals.ObroLin.Web.Data;
 using Xunit;
 
 namespace Portals.ObroLin.Tests
@@ -54,6 +56,35 @@ namespace Portals.ObroLin.Tests
             var ida = await _factory.SignedInClient("ida@assignee.test", "Ida#2026");
             var projects = await ida.GetJson("/api/projects");
             Assert.Equal("Invite Tower", projects.EnumerateArray().Single().GetProperty("projectName").GetString());
+        }
+
+        [Fact]
+        public async Task QuoteAndCalculationInvitationsHandTheirRecordToTheNewUser()
+        {
+            var admin = await _factory.SignedInClient();
+            (await _factory.CreateClient().PostJson("/api/product-quotes", new { firstName = "Quin", lastName = "Quote", email = "quin@invite.test", companyName = "Q Co", projectName = "Quoted Home", stateId = 14, productSpecifications = new object[0] })).EnsureSuccessStatusCode();
+            var quoteId = (await admin.GetJson("/api/product-quotes")).EnumerateArray().Single(q => q.GetProperty("email").GetString() == "quin@invite.test").GetProperty("id").GetGuid();
+            (await admin.PutJson("/api/product-quotes/status", new { id = quoteId, status = "Quoted", quoteAmount = 100 })).EnsureSuccessStatusCode();
+            var quoteToken = (await _factory.WaitForMail("quin@invite.test", "Product Quote Request Accepted")).Split("auth/complete-registration/")[1].Substring(0, 36);
+            var calculation = await Portal.StoreCalculation(_factory, "Invited Calculation", pc =>
+            {
+                pc.OwnerInfo.FirstName = "Cal";
+                pc.OwnerInfo.LastName = "Owner";
+                pc.OwnerInfo.Email = "cal@invite.test";
+            });
+
+            var calculationInvitation = await _factory.CreateClient().GetJson($"/api/auth/invitations/{calculation.OwnerInfo.Token}");
+            (await _factory.CreateClient().PostJson("/api/auth/complete-registration", new { token = quoteToken, password = "Quin#2026", title = "Buyer", address = Portal.Address })).EnsureSuccessStatusCode();
+            (await _factory.CreateClient().PostJson("/api/auth/complete-registration", new { token = calculation.OwnerInfo.Token, password = "Cal#20266", title = "Owner", address = Portal.Address })).EnsureSuccessStatusCode();
+
+            Assert.Equal("Cal Owner", calculationInvitation.GetProperty("fullName").GetString());
+            var quin = await _factory.SignedInClient("quin@invite.test", "Quin#2026");
+            Assert.Equal(quoteId, (await quin.GetJson("/api/product-quotes")).EnumerateArray().Single().GetProperty("id").GetGuid());
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var owner = await scope.ServiceProvider.GetRequiredService<ObroLinDbContext>().Set<ProjectCalculationUser>().FindAsync(calculation.OwnerInfo.Id);
+                Assert.Equal("cal@invite.test", owner.User.Email);
+            }
         }
 
         [Fact]

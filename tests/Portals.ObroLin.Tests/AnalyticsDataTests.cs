@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text.Json;
 using System.Threading.Tasks;
+using Portals.ObroLin.Core.DetailLibrary.Entities;
 using Portals.ObroLin.Core.EngineeringProposals;
 using Xunit;
 
@@ -25,7 +26,7 @@ namespace Portals.ObroLin.Tests
 
         private static bool HoldsAnywhere(JsonElement spread, string property, string value)
         {
-            return new[] { "daily", "weekly", "monthly" }.Any(spread_ => spread.GetProperty(spread_).EnumerateArray()
+            return new[] { "daily", "weekly", "monthly" }.Any(period => spread.GetProperty(period).EnumerateArray()
                 .Any(g => g.GetProperty("list").EnumerateArray().Any(item => item.GetProperty(property).GetString() == value)));
         }
 
@@ -41,7 +42,7 @@ namespace Portals.ObroLin.Tests
             var earlier = DateTime.Today.AddDays(-45).AddHours(9);
             await Portal.Backdate(_factory, "Project", projects.Single(p => p.GetProperty("projectName").GetString() == "Spread Earlier").GetProperty("id").GetGuid(), earlier);
             await Portal.Backdate(_factory, "Project", projects.Single(p => p.GetProperty("projectName").GetString() == "Spread Last Year").GetProperty("id").GetGuid(), DateTime.Today.AddDays(-400));
-            var proposal = EngineeringProposal.ForNewUser("Ed", "Spread", "ed@spread.test", "Ed Co", "Spread Proposal", null, null, null, new PanelSpecification[0], DateTime.Today, null, null, null, 1000, new Core.DetailLibrary.Entities.TelroriaFile[0], null);
+            var proposal = EngineeringProposal.ForNewUser("Ed", "Spread", "ed@spread.test", "Ed Co", "Spread Proposal", null, null, null, new PanelSpecification[0], DateTime.Today, null, null, null, 1000, new TelroriaFile[0], null);
             await Portal.Store(_factory, proposal);
             await Portal.StoreCalculation(_factory, "Spread Calculation");
             (await admin.PostJson("/api/product-quotes", new { email = "quote@spread.test", projectName = "Spread Quote", stateId = 14, productSpecifications = new object[0] })).EnsureSuccessStatusCode();

@@ -51,7 +51,7 @@ namespace Portals.ObroLin.Tests
             }
         }
 
-        public static async Task<ProjectCalculation> StoreCalculation(PortalFactory factory, string projectName)
+        public static async Task<ProjectCalculation> StoreCalculation(PortalFactory factory, string projectName, Action<ProjectCalculation> configure = null)
         {
             using (var scope = factory.Services.CreateScope())
             {
@@ -60,6 +60,7 @@ namespace Portals.ObroLin.Tests
                 var calculation = ProjectCalculation.GetEmpty(bluePrints.Count > 0 ? bluePrints : ProjectCalculationTests.BluePrints());
                 calculation.ProjectName = projectName;
                 calculation.OwnerInfo.ProjectCalculationId = calculation.GCInfo.ProjectCalculationId = calculation.FactoryInfo.ProjectCalculationId = calculation.Id;
+                configure?.Invoke(calculation);
                 context.Add(calculation);
                 await context.SaveChangesAsync();
                 return calculation;
