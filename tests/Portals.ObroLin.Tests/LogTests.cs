@@ -16,18 +16,13 @@ namespace Portals.ObroLin.Tests
             _factory = factory;
         }
 
-        private static async Task<JsonElement[]> WaitFor(Func<Task<JsonElement>> read, Func<JsonElement, bool> match, int count)
+        private static Task<JsonElement[]> WaitFor(Func<Task<JsonElement>> read, Func<JsonElement, bool> match, int count)
         {
-            for (var attempt = 0; attempt < 100; attempt++)
+            return PortalFactory.Eventually(async () =>
             {
                 var found = (await read()).EnumerateArray().Where(match).ToArray();
-                if (found.Length >= count)
-                {
-                    return found;
-                }
-                await Task.Delay(100);
-            }
-            throw new Xunit.Sdk.XunitException("The entries did not arrive");
+                return found.Length >= count ? found : null;
+            }, "The entries did not arrive");
         }
 
         [Fact]

@@ -36,20 +36,25 @@ namespace Portals.ObroLin.Tests
             return client;
         }
 
-        public async Task<string> WaitForMail(string recipient, string subject, string containing = "")
+        public static async Task<T> Eventually<T>(Func<Task<T>> probe, string failure) where T : class
         {
             for (var attempt = 0; attempt < 100; attempt++)
             {
-                var mail = Directory.Exists(MailDirectory)
-                    ? Directory.GetFiles(MailDirectory).Select(File.ReadAllText).FirstOrDefault(m => m.Contains($"<{recipient}>") && m.Contains($"Subject: {subject}") && m.Contains(containing))
-                    : null;
-                if (mail != null)
+                var found = await probe();
+                if (found != null)
                 {
-                    return mail;
+                    return found;
                 }
                 await Task.Delay(100);
             }
-            throw new Xunit.Sdk.XunitException($"No mail '{subject}' to {recipient}");
+            throw new Xunit.Sdk.XunitException(failure);
+        }
+
+        public Task<string> WaitForMail(string recipient, string subject, string containing = "")
+        {
+            return Eventually(() => Task.FromResult(Directory.Exists(MailDirectory)
+                ? Directory.GetFiles(MailDirectory).Select(File.ReadAllText).FirstOrDefault(m => m.Contains($"<{recipient}>") && m.Contains($"Subject: {subject}") && m.Contains(containing))
+                : null), $"No mail '{subject}' to {recipient}");
         }
     }
 
