@@ -1,9 +1,11 @@
 using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using FluentValidation;
 using FluentValidation.Results;
+using ValidationException = FluentValidation.ValidationException;
 using MediatR;
 using Portals.ObroLin.SharedKernel.Domain.CQRS;
 
@@ -20,7 +22,9 @@ namespace Portals.ObroLin.Web
 
         public async Task<TResponse> Handle(TRequest request, RequestHandlerDelegate<TResponse> next, CancellationToken cancellationToken)
         {
-            var failures = new List<ValidationFailure>();
+            var annotationResults = new List<System.ComponentModel.DataAnnotations.ValidationResult>();
+            Validator.TryValidateObject(request, new ValidationContext(request), annotationResults, true);
+            var failures = annotationResults.Select(r => new ValidationFailure(r.MemberNames.FirstOrDefault(), r.ErrorMessage)).ToList();
             foreach (var validator in _validators)
             {
                 failures.AddRange((await validator.ValidateAsync(request, cancellationToken)).Errors);

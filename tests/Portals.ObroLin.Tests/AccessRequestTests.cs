@@ -21,10 +21,14 @@ namespace Portals.ObroLin.Tests
             var anonymous = _factory.CreateClient();
             var admin = await _factory.SignedInClient();
 
+            var blank = await anonymous.PostJson("/api/requests", new { firstName = "", lastName = "Nobody", email = "", companyName = "", companyType = "Client", projectName = "", zipCode = "", stateCode = "TX", city = "" });
             var created = await anonymous.PostJson("/api/requests", new { firstName = "Ann", lastName = "Requester", email = "ann@request.test", companyName = "Lee Build", companyType = "Client", projectName = "Tower A", zipCode = "10002", stateCode = "NY", city = "NYC" });
 
+            Assert.Equal(HttpStatusCode.BadRequest, blank.StatusCode);
+            Assert.Contains("The FirstName field is required.", await blank.Content.ReadAsStringAsync());
             Assert.Equal(HttpStatusCode.OK, created.StatusCode);
             await _factory.WaitForMail("admin@obrolin.local", "New Access Request Submitted", "Ann Requester");
+            Assert.DoesNotContain((await admin.GetJson("/api/requests")).EnumerateArray(), r => r.GetProperty("lastName").GetString() == "Nobody");
             var request = await Portal.FindRequest(admin, "ann@request.test");
             Assert.Equal("Pending", request.GetProperty("requestState").GetString());
 

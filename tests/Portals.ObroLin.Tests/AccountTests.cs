@@ -153,6 +153,8 @@ namespace Portals.ObroLin.Tests
             Assert.Equal(id, byCompany.EnumerateArray().Single().GetProperty("id").GetGuid());
             var mini = await admin.GetJson("/api/users/mini?value=eda");
             Assert.Equal("Eda Editor", mini.EnumerateArray().Single().GetProperty("fullName").GetString());
+            (await admin.PutJson("/api/users", new { id, firstName = "Eda", lastName = "Editor", email = "editor@users.test", isAdmin = true, isEnabled = true, otherRoles = new string[0], address = Portal.Address })).EnsureSuccessStatusCode();
+            Assert.Empty((await admin.GetJson($"/api/users?companyId={affiliate}&companyType=Affiliate")).EnumerateArray());
             await _factory.SignedInClient("editor@users.test", "Editor#2026");
         }
 

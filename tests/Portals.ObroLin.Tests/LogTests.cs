@@ -40,6 +40,9 @@ namespace Portals.ObroLin.Tests
             Assert.All(changes, h => Assert.Equal("Company", h.GetProperty("entityName").GetString()));
             Assert.Contains("History Co Renamed", changes.Single(h => h.GetProperty("kind").GetString() == "Modified").GetProperty("changed").GetString());
             Assert.DoesNotContain((await admin.GetJson($"/api/history?{range}")).EnumerateArray(), h => h.GetProperty("entityName").GetString() is "LogEntry" or "AutoHistoryEntry");
+            var states = (await admin.GetJson($"/api/history?{range}")).EnumerateArray().Where(h => h.GetProperty("entityName").GetString() == "State").ToList();
+            Assert.NotEmpty(states);
+            Assert.All(states, h => Assert.Contains($"\"Id\":\"{h.GetProperty("rowId").GetString()}\"", h.GetProperty("changed").GetString()));
             var past = $"start={now.AddDays(-30):s}&end={now.AddDays(-29):s}";
             Assert.Empty((await admin.GetJson($"/api/history?{past}")).EnumerateArray());
         }

@@ -50,6 +50,10 @@ namespace Portals.ObroLin.Tests
             Assert.Equal("Completed", byId.GetProperty("status").GetString());
             Assert.Equal("member@project.test", byId.GetProperty("assignedTo").GetProperty("email").GetString());
             Assert.Single(byId.GetProperty("otherAssignees").EnumerateArray());
+            (await admin.PutJson("/api/projects", new { id, firstName = "Di", lastName = "Lee", email = "di@project.test", companyName = "Lee Co", projectName = "Harbor II", status = "Completed", otherAssignees = new object[0] })).EnsureSuccessStatusCode();
+            var reassigned = await admin.GetJson($"/api/projects/{id}");
+            Assert.Equal(System.Text.Json.JsonValueKind.Null, reassigned.GetProperty("assignedTo").ValueKind);
+            Assert.Equal("di@project.test", reassigned.GetProperty("email").GetString());
 
             (await admin.DeleteAsync($"/api/projects/{id}")).EnsureSuccessStatusCode();
 

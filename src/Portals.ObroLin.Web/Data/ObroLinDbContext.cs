@@ -37,6 +37,7 @@ namespace Portals.ObroLin.Web.Data
         {
             _logsQueue = logsQueue;
             _httpContextAccessor = httpContextAccessor;
+            ChangeTracker.Tracked += LoadBeforeSetInterceptor.Attach;
         }
 
         protected override void OnModelCreating(ModelBuilder builder)
@@ -202,14 +203,14 @@ namespace Portals.ObroLin.Web.Data
                 EntityState.Added => ChangeKind.Added,
                 EntityState.Deleted => ChangeKind.Deleted,
                 _ => ChangeKind.Modified
-            }, Values: e.State == EntityState.Deleted ? null : ChangedValues(e))).ToList();
+            }, Values: e.State == EntityState.Modified ? ChangedValues(e, false) : null)).ToList();
 
             var result = await base.SaveChangesAsync(cancellationToken);
 
             foreach (var (entry, kind, values) in history)
             {
                 var rowId = string.Join(",", entry.Metadata.FindPrimaryKey().Properties.Select(p => entry.Property(p.Name).CurrentValue));
-                _logsQueue.EnqueueAutoHistoryEntry(new AutoHistoryEntry(kind, entry.Metadata.ClrType.Name, rowId, values));
+                _logsQueue.EnqueueAutoHistoryEntry(new AutoHistoryEntry(kind, entry.Metadata.ClrType.Name, rowId, kind == ChangeKind.Added ? ChangedValues(entry, true) : values));
             }
 
             foreach (var reference in history.Where(h => h.Kind == ChangeKind.Added).SelectMany(h => h.Entry.References).Where(r => r.CurrentValue == null && !r.Metadata.TargetEntityType.IsOwned()))
@@ -220,10 +221,10 @@ namespace Portals.ObroLin.Web.Data
             return result;
         }
 
-        private static string ChangedValues(EntityEntry entry)
+        private static string ChangedValues(EntityEntry entry, bool added)
         {
             var values = entry.Properties
-                .Where(p => entry.State == EntityState.Added || p.IsModified)
+                .Where(p => added || p.IsModified)
                 .ToDictionary(p => p.Metadata.Name, p => p.CurrentValue?.ToString());
             return JsonSerializer.Serialize(values);
         }
