@@ -5,9 +5,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using FluentValidation;
 using FluentValidation.Results;
-using ValidationException = FluentValidation.ValidationException;
 using MediatR;
 using Portals.ObroLin.SharedKernel.Domain.CQRS;
+using ValidationException = FluentValidation.ValidationException;
 
 namespace Portals.ObroLin.Web
 {

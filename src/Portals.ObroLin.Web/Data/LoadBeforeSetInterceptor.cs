@@ -1,18 +1,18 @@
 using Castle.DynamicProxy;
-using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.ChangeTracking;
+using Microsoft.EntityFrameworkCore.Metadata;
 
 namespace Portals.ObroLin.Web.Data
 {
     public class LoadBeforeSetInterceptor : IInterceptor
     {
         private readonly IInterceptor _lazyLoadingInterceptor;
-        private readonly EntityEntry _entry;
+        private readonly IEntityType _entityType;
 
-        public LoadBeforeSetInterceptor(IInterceptor lazyLoadingInterceptor, EntityEntry entry)
+        public LoadBeforeSetInterceptor(IInterceptor lazyLoadingInterceptor, IEntityType entityType)
         {
             _lazyLoadingInterceptor = lazyLoadingInterceptor;
-            _entry = entry;
+            _entityType = entityType;
         }
 
         public static void Attach(object sender, EntityTrackedEventArgs e)
@@ -20,21 +20,16 @@ namespace Portals.ObroLin.Web.Data
             if (e.FromQuery && e.Entry.Entity is IProxyTargetAccessor proxy)
             {
                 var interceptors = proxy.GetInterceptors();
-                interceptors[0] = new LoadBeforeSetInterceptor(interceptors[0], e.Entry);
+                interceptors[0] = new LoadBeforeSetInterceptor(interceptors[0], e.Entry.Metadata);
             }
         }
 
         public void Intercept(IInvocation invocation)
         {
             var name = invocation.Method.Name;
-            if (name.StartsWith("set_") && _entry.State != EntityState.Detached
-                && _entry.Metadata.FindNavigation(name[4..]) is { IsCollection: false } navigation && !navigation.ForeignKey.IsOwnership)
+            if (name.StartsWith("set_") && _entityType.FindNavigation(name[4..]) is { IsCollection: false } navigation)
             {
-                var reference = _entry.Reference(navigation.Name);
-                if (!reference.IsLoaded)
-                {
-                    reference.Load();
-                }
+                navigation.PropertyInfo.GetValue(invocation.Proxy);
             }
 
             _lazyLoadingInterceptor.Intercept(invocation);
