@@ -65,7 +65,7 @@ namespace Portals.ObroLin.Web
 
             api.MapGet("/users", (Guid? companyId, UserFieldName? fieldName, string value, CompanyType? companyType, string role, IMediator m) =>
                 Send(m, new GetAllUsersQuery { CompanyId = companyId, FieldName = fieldName ?? default, Value = value, CompanyType = companyType ?? default, Role = role }));
-            api.MapGet("/users/mini", (string value, string role, IMediator m) => Send(m, new GetAllMiniUsersQuery { Value = value ?? string.Empty, Role = role }));
+            api.MapGet("/users/mini", (string value, string role, IMediator m) => Send(m, new GetAllMiniUsersQuery { Value = value, Role = role }));
             api.MapPost("/users", (AddUserCommand c, IMediator m) => Send(m, c));
             api.MapPut("/users", (UpdateUserCommand c, IMediator m) => Send(m, c));
             api.MapPost("/users/{id:guid}/activate", (Guid id, IMediator m) => Send(m, new ActivateUserCommand(id)));
@@ -142,7 +142,7 @@ namespace Portals.ObroLin.Web
                 return Results.Unauthorized();
             }
 
-            var result = await signInManager.PasswordSignInAsync(user, request.Password, false, false);
+            var result = await signInManager.PasswordSignInAsync(user, request.Password, false, true);
             return result.Succeeded ? Results.Ok() : Results.Unauthorized();
         }
 

@@ -62,13 +62,16 @@ namespace Portals.ObroLin.Tests
         {
             var admin = await _factory.SignedInClient();
             var client = await Portal.CreateCompany(admin, "Not An Affiliate", "Client");
+            var affiliate = await Portal.CreateCompany(admin, "Beside An Affiliate", "Affiliate");
             var request = await Portal.CreateAcceptedRequest(admin, _factory.CreateClient(), "rules@assign.test");
             var id = request.GetProperty("id").GetGuid();
 
             var assigned = await admin.PostJson("/api/requests/assign", new { requestId = id, assigneeIds = new[] { client } });
+            var mixed = await admin.PostJson("/api/requests/assign", new { requestId = id, assigneeIds = new[] { client, affiliate } });
             var rejected = await admin.PostAsync($"/api/requests/{id}/reject", null);
 
             Assert.Equal(HttpStatusCode.BadRequest, assigned.StatusCode);
+            Assert.Equal(HttpStatusCode.BadRequest, mixed.StatusCode);
             Assert.Equal(HttpStatusCode.BadRequest, rejected.StatusCode);
             Assert.Contains("Cannot reject an already accepted response.", await rejected.Content.ReadAsStringAsync());
             Assert.Equal("Accepted", (await Portal.FindRequest(admin, "rules@assign.test")).GetProperty("requestState").GetString());

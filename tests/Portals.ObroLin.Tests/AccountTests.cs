@@ -30,13 +30,21 @@ namespace Portals.ObroLin.Tests
             var token = (await Portal.CreateAcceptedRequest(admin, anonymous, "invited@register.test")).GetProperty("token").GetString();
 
             var invitation = await anonymous.GetJson($"/api/auth/invitations/{token}");
+            var unknown = await anonymous.PostJson("/api/auth/complete-registration", new { token = "no-such-token", password = "Invited#2026", title = "PM", address = Portal.Address });
             var completed = await anonymous.PostJson("/api/auth/complete-registration", new { token, password = "Invited#2026", title = "PM", address = Portal.Address });
 
             Assert.Equal("invited@register.test", invitation.GetProperty("email").GetString());
+            Assert.Equal(HttpStatusCode.BadRequest, unknown.StatusCode);
             Assert.Equal(HttpStatusCode.OK, completed.StatusCode);
             await _factory.SignedInClient("invited@register.test", "Invited#2026");
             var user = await Portal.FindUser(admin, "invited@register.test");
             Assert.Equal("Lee Build", user.GetProperty("company").GetProperty("name").GetString());
+            Assert.Equal("555-0199", user.GetProperty("address").GetProperty("fax").GetString());
+            for (var i = 0; i < 5; i++)
+            {
+                await anonymous.PostJson("/api/auth/login", new { email = "invited@register.test", password = "Wrong#2026" });
+            }
+            Assert.Equal(HttpStatusCode.Unauthorized, (await anonymous.PostJson("/api/auth/login", new { email = "invited@register.test", password = "Invited#2026" })).StatusCode);
             Assert.Equal(token, user.GetProperty("createdByRequest").GetProperty("token").GetString());
         }
 
@@ -134,6 +142,7 @@ namespace Portals.ObroLin.Tests
             var admin = await _factory.SignedInClient();
             var affiliate = await Portal.CreateCompany(admin, "Users Affiliate", "Affiliate");
             var id = await Portal.CreateUser(admin, "editor@users.test", affiliate, "Editor#2026");
+            Assert.Equal("12 Main St", (await Portal.FindUser(admin, "editor@users.test")).GetProperty("address").GetProperty("address1").GetString());
 
             var duplicate = await admin.PostJson("/api/users", new { firstName = "D", lastName = "D", email = "editor@users.test", password = "Editor#2026", companyId = affiliate, address = Portal.Address });
             var updated = await admin.PutJson("/api/users", new { id, firstName = "Eda", lastName = "Editor", email = "editor@users.test", companyId = affiliate, isEnabled = true, isCompanyAdmin = true, otherRoles = new[] { "detail-library-editor" }, address = Portal.Address });
@@ -148,11 +157,14 @@ namespace Portals.ObroLin.Tests
             var editors = await admin.GetJson("/api/users?role=detail-library-editor");
             var editor = editors.EnumerateArray().Single(u => u.GetProperty("id").GetGuid() == id);
             Assert.Equal("Eda", editor.GetProperty("firstName").GetString());
+            Assert.Equal("12 Main St", editor.GetProperty("address").GetProperty("address1").GetString());
             Assert.Contains("company-admin", editor.GetProperty("roles").EnumerateArray().Select(r => r.GetString()));
             var byCompany = await admin.GetJson($"/api/users?companyId={affiliate}&companyType=Affiliate");
             Assert.Equal(id, byCompany.EnumerateArray().Single().GetProperty("id").GetGuid());
+            Assert.Equal(id, (await admin.GetJson($"/api/users?companyId={affiliate}&fieldName=Email&value=%40")).EnumerateArray().Single().GetProperty("id").GetGuid());
             var mini = await admin.GetJson("/api/users/mini?value=eda");
             Assert.Equal("Eda Editor", mini.EnumerateArray().Single().GetProperty("fullName").GetString());
+            Assert.Contains((await admin.GetJson("/api/users/mini")).EnumerateArray(), u => u.GetProperty("fullName").GetString() == "Eda Editor");
             (await admin.PutJson("/api/users", new { id, firstName = "Eda", lastName = "Editor", email = "editor@users.test", isAdmin = true, isEnabled = true, otherRoles = new string[0], address = Portal.Address })).EnsureSuccessStatusCode();
             Assert.Empty((await admin.GetJson($"/api/users?companyId={affiliate}&companyType=Affiliate")).EnumerateArray());
             await _factory.SignedInClient("editor@users.test", "Editor#2026");

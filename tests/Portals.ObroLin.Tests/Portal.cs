@@ -12,7 +12,7 @@ namespace Portals.ObroLin.Tests
 {
     public static class Portal
     {
-        public static readonly object Address = new { phone = "555-0100", cityName = "NYC", zipCode = "10002", countryId = 1, stateId = 33 };
+        public static readonly object Address = new { phone = "555-0100", fax = "555-0199", address1 = "12 Main St", cityName = "NYC", zipCode = "10002", countryId = 1, stateId = 33 };
 
         public static async Task<Guid> CreateCompany(HttpClient admin, string name, string companyType)
         {

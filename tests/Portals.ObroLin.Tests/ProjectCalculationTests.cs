@@ -60,6 +60,8 @@ namespace Portals.ObroLin.Tests
                 FactoryOutputPanelDay = 10,
                 FactoryWorkingDaysPerWeek = 5,
                 StationsOnFactoryLine = 10,
+                DailyWorkingHours = 10,
+                FactoryCostPerManHour = 10,
                 FactoryCrewSize = 12
             }, ProjectCalculationActors.Factory);
             pc.OwnerSection.Update(new OwnerSectionInput
@@ -88,7 +90,8 @@ namespace Portals.ObroLin.Tests
         [Fact]
         public void SavingsResultFollowsTheSectionInputs()
         {
-            var result = new CalculationResultDto(CalculationWithInputs(), 50);
+            var pc = CalculationWithInputs();
+            var result = new CalculationResultDto(pc, 50);
 
             Assert.Equal(2.2m, result.TimeRequiredForFactoryProduction);
             Assert.Equal(2.8m, result.TimeRequiredForFieldInstall);
@@ -106,6 +109,8 @@ namespace Portals.ObroLin.Tests
             Assert.Equal(77333.33m, decimal.Round(result.AdditionalRevenueFromWeather.Value, 2));
             Assert.Equal(535796.77m, decimal.Round(result.AdditionalRevenueFromFewerSiteWorkingDays.Value, 2));
             Assert.Equal(46189.38m, decimal.Round(result.AdditionalRevenueFromReducingScaffoldingSetupTime.Value, 2));
+            Assert.Equal(1320, pc.FactorySection.GetAnticipatedManhoursToPrefabricateJob(pc));
+            Assert.Equal(13200, pc.FactorySection.GetTotalFactoryDirectLaborCost(pc));
         }
 
         [Fact]
@@ -127,6 +132,12 @@ namespace Portals.ObroLin.Tests
             Assert.Null(result.TimeSavedOnScaffoldingMob);
             Assert.Null(result.TimeRequiredForFieldInstall);
             Assert.Equal(0m, result.TotalCostSaving);
+            var withoutFactory = CalculationWithInputs();
+            withoutFactory.FactorySection.Update(new FactorySectionInput(), ProjectCalculationActors.Factory);
+            var partial = new CalculationResultDto(withoutFactory, 50);
+            Assert.Null(partial.GeneralConditionSaving);
+            Assert.Equal(83200m, partial.TotalCostSaving);
+            Assert.Equal(46189.38m, decimal.Round(partial.TotalAcceleratedRevenue, 2));
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
@@ -31,11 +32,14 @@ namespace Portals.ObroLin.Tests
             await _factory.WaitForMail("bo@project.test", "New Project Assigned to your Email at ObroLin Portal", "auth/complete-registration/");
             await _factory.WaitForMail("cy@project.test", "New Project Assigned to your Email at ObroLin Portal", "auth/complete-registration/");
             await _factory.WaitForMail("member@project.test", "New Project Assigned to your Email at ObroLin Portal");
-            var memberProjects = await (await _factory.SignedInClient("member@project.test", "Member#2026")).GetJson("/api/projects");
+            var memberClient = await _factory.SignedInClient("member@project.test", "Member#2026");
+            var memberProjects = await memberClient.GetJson("/api/projects");
             var project = memberProjects.EnumerateArray().Single();
             var id = project.GetProperty("id").GetGuid();
             Assert.Equal("Harbor", project.GetProperty("projectName").GetString());
             Assert.True(project.GetProperty("number").GetInt32() > 0);
+            Assert.Equal("Harbor", (await memberClient.GetJson($"/api/projects/{id}")).GetProperty("projectName").GetString());
+            Assert.Equal(HttpStatusCode.NotFound, (await admin.GetAsync($"/api/projects/{Guid.NewGuid()}")).StatusCode);
             var memberAssignee = project.GetProperty("otherAssignees").EnumerateArray().Single(a => a.GetProperty("user").ValueKind != System.Text.Json.JsonValueKind.Null);
 
             var updated = await admin.PutJson("/api/projects", new

@@ -71,7 +71,7 @@ namespace Portals.ObroLin.Core.ProjectCalcuations
         {
             try
             {
-                var setting1 = GetFactoryWorkingDaysRequired(pc)*8;
+                var setting1 = GetFactoryWorkingDaysRequired(pc)*DailyWorkingHours.Value;
                 var setting2 = FactoryCrewSize.Value;
                 return setting1 * setting2;
             }

@@ -18,6 +18,7 @@ namespace Portals.ObroLin.Core.Authentication.Entities
         {
             DetailItem = detailItem;
             User = user;
+            DownloadTimes = 1;
         }
 
         public void IncrementDownloadTimes()

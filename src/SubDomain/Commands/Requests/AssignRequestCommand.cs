@@ -41,9 +41,9 @@ namespace Portals.ObroLin.Core.SubDomain.Commands.Requests
 
 		private async Task<bool> CompaniesAreAffiliates(IEnumerable<Guid> assignessIds, CancellationToken cancellationToken)
 		{
-			return await _companyRepository.AnyAsync(c =>
+			return (await _companyRepository.GetAllAsync(c =>
 				assignessIds.Contains(c.Id)
-				&& c.CompanyType == CompanyType.Affiliate);
+				&& c.CompanyType == CompanyType.Affiliate)).Count() == assignessIds.Distinct().Count();
 		}
 	}
 

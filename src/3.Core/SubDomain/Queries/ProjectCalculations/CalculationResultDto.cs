@@ -205,8 +205,8 @@ namespace Portals.ObroLin.Core.SubDomain.Queries.ProjectCalculations
         }
 
         // Totals
-        public decimal TotalCostSaving => GeneralConditionSaving + ScaffoldingSavings + ReducedBids + ReducedRFI + EquitySaving + DebtSaving ?? 0;
-        public decimal TotalAcceleratedRevenue => AdditionalRevenueFromFewerSiteWorkingDays + AdditionalRevenueFromReducingScaffoldingSetupTime + AdditionalRevenueFromWeather ?? 0;
+        public decimal TotalCostSaving => (GeneralConditionSaving ?? 0) + (ScaffoldingSavings ?? 0) + (ReducedBids ?? 0) + (ReducedRFI ?? 0) + (EquitySaving ?? 0) + (DebtSaving ?? 0);
+        public decimal TotalAcceleratedRevenue => (AdditionalRevenueFromFewerSiteWorkingDays ?? 0) + (AdditionalRevenueFromReducingScaffoldingSetupTime ?? 0) + (AdditionalRevenueFromWeather ?? 0);
         public decimal RealizationPercentage { get; private set; }
 
         public CalculationResultDto(ProjectCalculation projectCalculation, decimal realizationPercentage)

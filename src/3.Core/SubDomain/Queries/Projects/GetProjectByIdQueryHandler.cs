@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Portals.ObroLin.Core.Authentication.Entities;
@@ -30,7 +31,7 @@ namespace Portals.ObroLin.Core.SubDomain.Queries.Projects
                 "engineering-partner",
                 "product-lead-manager" });
             var entity = await _repository.GetByIdAsync(request.Id);
-            if (userIsManager || entity?.AssignedTo != null && entity.AssignedTo.Equals(currentUser))
+            if (entity != null && (userIsManager || entity.AssignedTo != null && entity.AssignedTo.Equals(currentUser) || entity.OtherAssignees.Any(ass => ass.UserId == currentUser.Id)))
             {
                 return ProjectDto.FromDomain(entity);
             }

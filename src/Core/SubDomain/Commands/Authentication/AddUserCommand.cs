@@ -149,7 +149,7 @@ namespace Portals.ObroLin.Core.SubDomain.Commands.Authentication
 
             var state = await _stateRepo.GetByIdAsync(command.Address.StateId);
             var country = await _countryRepo.GetByIdAsync(command.Address.CountryId);
-            var address = new Address(command.Address.Phone, command.Address.CityName, state, country, command.Address.ZipCode);
+            var address = new Address(command.Address.Address1, command.Address.Address2, command.Address.Fax, command.Address.Phone, command.Address.CityName, state, country, command.Address.ZipCode);
             Company company = null;
             if (currentUserIsAdmin)
             {

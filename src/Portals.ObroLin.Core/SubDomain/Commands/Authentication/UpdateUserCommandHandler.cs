@@ -45,7 +45,7 @@ namespace Portals.ObroLin.Core.SubDomain.Commands.Authentication
 
             var state = await _stateRepo.GetByIdAsync(command.Address.StateId);
             var c = await _countryRepo.GetByIdAsync(command.Address.CountryId);
-            var address = new Address(command.Address.Phone, command.Address.CityName,
+            var address = new Address(command.Address.Address1, command.Address.Address2, command.Address.Fax, command.Address.Phone, command.Address.CityName,
                 state,
                 c,
                 command.Address.ZipCode);

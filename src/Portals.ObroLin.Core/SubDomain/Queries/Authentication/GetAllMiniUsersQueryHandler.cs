@@ -64,7 +64,8 @@ namespace Portals.ObroLin.Core.SubDomain.Queries.Authentication
 
         private Expression<Func<User, bool>> GetExpression(GetAllMiniUsersQuery query)
         {
-            return u => u.Email.Contains(query.Value, StringComparison.CurrentCultureIgnoreCase) ||
+            return u => string.IsNullOrEmpty(query.Value) ||
+                       u.Email.Contains(query.Value, StringComparison.CurrentCultureIgnoreCase) ||
                        u.FullName.Contains(query.Value, StringComparison.CurrentCultureIgnoreCase);
         }
     }

@@ -103,22 +103,22 @@ namespace Portals.ObroLin.Core.SubDomain.Queries.Authentication
             switch (query.FieldName)
             {
                 case UserFieldName.Name:
-                    further = fullName;
+                    further = further.And(fullName);
                     break;
                 case UserFieldName.Email:
-                    further = email;
+                    further = further.And(email);
                     break;
                 case UserFieldName.CompanyName:
-                    further = companyName;
+                    further = further.And(companyName);
                     break;
                 case UserFieldName.ProjectName:
-                    further = projectName;
+                    further = further.And(projectName);
                     break;
                 case UserFieldName.Location:
-                    further = location;
+                    further = further.And(location);
                     break;
                 default:
-                    further = fullName.Or(email).Or(companyName).Or(projectName).Or(location);
+                    further = further.And(fullName.Or(email).Or(companyName).Or(projectName).Or(location));
                     break;
             }
 

@@ -92,9 +92,17 @@ namespace Portals.ObroLin.Core.SubDomain.Commands.Authentication
                 invitaion = await _projectCalculationUsersRepository.GetFirstOrDefaultAsync(i => i.Token == command.Token);
             }
 
+            if (invitaion == null)
+            {
+                return CommandResult.Failure(new[] { "Token doesn't match an invitation." });
+            }
+
             var user = new User()
             {
-                Address = new Address(command.Address.Phone,
+                Address = new Address(command.Address.Address1,
+                                    command.Address.Address2,
+                                    command.Address.Fax,
+                                    command.Address.Phone,
                                     command.Address.CityName,
                                     await _stateRepo.GetByIdAsync(command.Address.StateId),
                                     await _countryRepo.GetByIdAsync(command.Address.CountryId),
