@@ -40,12 +40,12 @@ namespace Portals.ObroLin.Tests
             var user = await Portal.FindUser(admin, "invited@register.test");
             Assert.Equal("Lee Build", user.GetProperty("company").GetProperty("name").GetString());
             Assert.Equal("555-0199", user.GetProperty("address").GetProperty("fax").GetString());
+            Assert.Equal(token, user.GetProperty("createdByRequest").GetProperty("token").GetString());
             for (var i = 0; i < 5; i++)
             {
                 await anonymous.PostJson("/api/auth/login", new { email = "invited@register.test", password = "Wrong#2026" });
             }
             Assert.Equal(HttpStatusCode.Unauthorized, (await anonymous.PostJson("/api/auth/login", new { email = "invited@register.test", password = "Invited#2026" })).StatusCode);
-            Assert.Equal(token, user.GetProperty("createdByRequest").GetProperty("token").GetString());
         }
 
         [Fact]
