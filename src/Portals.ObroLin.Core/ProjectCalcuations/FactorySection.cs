@@ -27,8 +27,7 @@ namespace Portals.ObroLin.Core.ProjectCalcuations
                     return default;
                 else
                 {
-                    var setionValue = pc.GCSection.PanelizedExteriorSkin.Value;
-                    return (int)Math.Ceiling(1.0 *setionValue.Value / AveragePanelSize.Value);
+                    return (int)Math.Ceiling(1.0 * pc.GCSection.PanelizedExteriorSkin.Value.Value / AveragePanelSize.Value);
                 }
             }
             catch {
@@ -43,7 +42,7 @@ namespace Portals.ObroLin.Core.ProjectCalcuations
                 if(FactoryOutputPanelDay.Value == 0) 
                     return default;
                 else
-                    return (int)Math.Ceiling( (1.0 * GetExpectedNumberOfPanels(pc)!.Value / FactoryOutputPanelDay.Value) + (1.0*StationsOnFactoryLine.Value / FactoryOutputPanelDay.Value) );
+                    return (int)Math.Ceiling( (1.0 * GetExpectedNumberOfPanels(pc).Value / FactoryOutputPanelDay.Value) + (1.0*StationsOnFactoryLine.Value / FactoryOutputPanelDay.Value) );
             }
             catch {
                 return default;
@@ -57,9 +56,7 @@ namespace Portals.ObroLin.Core.ProjectCalcuations
                     return default;
                 else
                 {
-                    var requiredWorkingDays = (decimal)GetFactoryWorkingDaysRequired(pc)!;
-                    var workingDaysPerWeek = (decimal)FactoryWorkingDaysPerWeek.Value;
-                    return requiredWorkingDays / workingDaysPerWeek;
+                    return (decimal)GetFactoryWorkingDaysRequired(pc) / FactoryWorkingDaysPerWeek.Value;
                 }
             }
             catch {
@@ -71,9 +68,7 @@ namespace Portals.ObroLin.Core.ProjectCalcuations
         {
             try
             {
-                var setting1 = GetFactoryWorkingDaysRequired(pc)*DailyWorkingHours.Value;
-                var setting2 = FactoryCrewSize.Value;
-                return setting1 * setting2;
+                return GetFactoryWorkingDaysRequired(pc) * DailyWorkingHours.Value * FactoryCrewSize.Value;
             }
             catch{
                 return default;
@@ -83,8 +78,7 @@ namespace Portals.ObroLin.Core.ProjectCalcuations
         public int? GetTotalFactoryDirectLaborCost(ProjectCalculation pc)
         {
             try {
-                var manHOurs = GetAnticipatedManhoursToPrefabricateJob(pc);
-                return (int)(manHOurs!.Value * FactoryCostPerManHour.Value);
+                return (int)(GetAnticipatedManhoursToPrefabricateJob(pc).Value * FactoryCostPerManHour.Value);
             }
             catch {
                 return default;
@@ -97,7 +91,7 @@ namespace Portals.ObroLin.Core.ProjectCalcuations
                 if(FactoryWastePer1000SQFT.Value == 0) 
                     return default;
                 else
-                    return (pc.GCSection.PanelizedExteriorSkin.Value!.Value/1000)*FactoryWastePer1000SQFT.Value;
+                    return (pc.GCSection.PanelizedExteriorSkin.Value.Value/1000)*FactoryWastePer1000SQFT.Value;
             }
             catch {
                 return default;
@@ -111,8 +105,7 @@ namespace Portals.ObroLin.Core.ProjectCalcuations
                     return default;
                 else
                 {
-                    var totalWasteAtFactory = GetTotalWasteAtFactory(pc);
-                    return totalWasteAtFactory / CYPerDumpster.Value;
+                    return GetTotalWasteAtFactory(pc) / CYPerDumpster.Value;
                 }
             }
             catch {

@@ -69,7 +69,7 @@ namespace Portals.ObroLin.Core.ProjectCalcuations
             try
             {
                 var weekCount = pc.SiteAndSubSection.GetTotalFieldInstallWeeks(pc);
-                weekCount = Math.Round((weekCount.Value * 5));
+                weekCount = Math.Round(weekCount.Value * 5);
 
                 return weekCount;
             }
@@ -87,29 +87,7 @@ namespace Portals.ObroLin.Core.ProjectCalcuations
         {
             try
             {
-                double? workerCommute;
-                double resultCount;
-
-                double? crewSize;
-                double? workingDays;
-                double? scheduleDuration;
-
-                double? co2Emissions;
-                double? calculationA;
-                double? calculationB;
-
-                scheduleDuration = GetPanelizedScheduleDuration(pc);
-                crewSize = GetCrewSizeForPrefabricated_Install(pc);
-                calculationA = scheduleDuration * crewSize;
-                var constant = GramsCO2PerMileSource1.Value;
-                calculationB = calculationA * constant;
-                workerCommute = SiteWorkerCommute.Value;
-                co2Emissions = calculationB * workerCommute;
-                resultCount = 1000000;
-                co2Emissions = co2Emissions / resultCount;
-
-
-                return co2Emissions;
+                return GetPanelizedScheduleDuration(pc) * GetCrewSizeForPrefabricated_Install(pc) * GramsCO2PerMileSource1.Value * SiteWorkerCommute.Value / 1000000;
             }
             catch (Exception)
             {
@@ -133,8 +111,7 @@ namespace Portals.ObroLin.Core.ProjectCalcuations
         {
             try
             {
-                var workingDayCount = pc.FactorySection.GetFactoryWorkingDaysRequired(pc);
-                return workingDayCount;
+                return pc.FactorySection.GetFactoryWorkingDaysRequired(pc);
             }
             catch (Exception)
             {
@@ -146,15 +123,7 @@ namespace Portals.ObroLin.Core.ProjectCalcuations
         {
             try
             {
-                var constant = MetricTonnesOfCO2EmissionsWorker_toPanelized_toFactory.Value;
-                var val = GetMetricTonnesOfCO2Emissions_Panelized(pc);
-                var trickyVal = (int?)val;
-                var calc = constant + trickyVal;
-
-                var c = MetricTonnesOfCO2Emissions_FactoryToJobSite.Value;
-                var res = calc + c;
-
-                return res;
+                return MetricTonnesOfCO2EmissionsWorker_toPanelized_toFactory.Value + (int?)GetMetricTonnesOfCO2Emissions_Panelized(pc) + MetricTonnesOfCO2Emissions_FactoryToJobSite.Value;
             }
             catch (Exception)
             {

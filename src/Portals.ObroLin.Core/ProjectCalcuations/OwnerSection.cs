@@ -31,14 +31,12 @@ namespace Portals.ObroLin.Core.ProjectCalcuations
             var items = new List<double>();
             items.Add(LandCost.Value);
 
-            var aeFeePropValue = AEFees.Value;
-            items.Add(aeFeePropValue == null ? 0 : aeFeePropValue.Value);
+            items.Add(AEFees.Value ?? 0);
 
             items.Add(ImpactFees.Value);
             items.Add(OtherDevelopmentCosts.Value);
 
-            var buildingConstructionPropValue = TotalConstructionBudget.Value;
-            items.Add(buildingConstructionPropValue == null ? 0 : buildingConstructionPropValue.Value);
+            items.Add(TotalConstructionBudget.Value ?? 0);
 
             return (int)items.Sum();
         }
@@ -54,8 +52,7 @@ namespace Portals.ObroLin.Core.ProjectCalcuations
                 }
 
                 var budget = TotalConstructionBudget.Value.Value;
-                var b = (double?)pc.GCSection.TotalGSF.Value;
-                var cbOverGSF = budget / b;
+                var cbOverGSF = budget / (double?)gsf;
 
                 return (int)Math.Round(cbOverGSF.Value);
             }
@@ -76,8 +73,7 @@ namespace Portals.ObroLin.Core.ProjectCalcuations
                 }
 
                 var budget = GetTotalDevelopmentBudget().Value;
-                var b = (double?)pc.GCSection.TotalGSF.Value;
-                var cbOverGSF = budget / b;
+                var cbOverGSF = budget / (double?)gsf;
 
                 return (int)Math.Round(cbOverGSF.Value);
             }
@@ -100,15 +96,8 @@ namespace Portals.ObroLin.Core.ProjectCalcuations
                     return null;
                 }
 
-                double calculateOccupancyRate = (double)OccupancyRate.Value / 100;
-                var calcSum = cal;
-                double? row2Res;
-                row2Res = (double?)calcSum;
-
-                double? res;
-                res = calculateOccupancyRate * row2Res;
-                var val = (int)res.Value;
-                return val;
+                double occupancyRate = (double)OccupancyRate.Value / 100;
+                return (int)(occupancyRate * cal).Value;
             }
             catch (Exception)
             {
@@ -122,23 +111,10 @@ namespace Portals.ObroLin.Core.ProjectCalcuations
             {
                 if (RevenueType.Value == "Hotel")
                 {
-                    var revenuePerDay = GetRevenuePerDay(pc);
-                    var val = (revenuePerDay * 30);
-                    return val;
+                    return GetRevenuePerDay(pc) * 30;
                 }
 
-                double row1;
-                row1 = MonthlyLeaseRate.Value;
-
-                double? row2Res;
-                row2Res = (double?)pc.GCSection.TotalGSF.Value;
-
-                double? res;
-                res = row1 * row2Res;
-                var r = res.Value;
-                var resultedValue = (int)r;
-                
-                return resultedValue;
+                return (int)(MonthlyLeaseRate.Value * pc.GCSection.TotalGSF.Value).Value;
             }
             catch (Exception)
             {

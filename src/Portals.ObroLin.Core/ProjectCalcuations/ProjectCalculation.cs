@@ -101,8 +101,7 @@ namespace Portals.ObroLin.Core.ProjectCalcuations
             pc.OtherSection = new OtherSection();
             pc.OtherSection.Init(propertyBluePrints);
 
-            var mockPercentage = 0.00M;
-            pc.CalculationResult = new CalculationResult(mockPercentage, 0, 0);
+            pc.CalculationResult = new CalculationResult(0.00M, 0, 0);
             return pc;
         }
     }

@@ -20,7 +20,7 @@ namespace Portals.ObroLin.Core.ProjectCalcuations
             try
             {
                 var panelsPerDay = CranePicksPerHour.Value * CraneHoursPerDay.Value;
-                var installDays = Math.Ceiling(pc.FactorySection.GetExpectedNumberOfPanels(pc)!.Value / panelsPerDay);
+                var installDays = Math.Ceiling(pc.FactorySection.GetExpectedNumberOfPanels(pc).Value / panelsPerDay);
                 return (installDays + MobilizationAndDemobilizationDaysRequired.Value) / pc.GCSection.WorkingDaysOfWeek.Value;
             }
             catch
@@ -38,8 +38,8 @@ namespace Portals.ObroLin.Core.ProjectCalcuations
         {
             try
             {
-                var traditionalDelays = AveWeatherDelayPerMonth.Value * (double)pc.GCSection.GetExteriorSkinInstallDurationInMonths()!.Value;
-                var prefabricatedDelays = AveWeatherDelayPerMonth.Value * GetTotalFieldInstallWeeks(pc)!.Value / 4.33;
+                var traditionalDelays = AveWeatherDelayPerMonth.Value * (double)pc.GCSection.GetExteriorSkinInstallDurationInMonths().Value;
+                var prefabricatedDelays = AveWeatherDelayPerMonth.Value * GetTotalFieldInstallWeeks(pc).Value / 4.33;
                 return traditionalDelays - prefabricatedDelays;
             }
             catch

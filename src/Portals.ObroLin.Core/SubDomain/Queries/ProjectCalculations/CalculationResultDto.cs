@@ -71,9 +71,7 @@ namespace Portals.ObroLin.Core.SubDomain.Queries.ProjectCalculations
         {
             get
             {
-                var partialCalculation = (TimeSavedOnProjectInstall + TimeSavedOnScaffoldingMob);
-                var result = partialCalculation + TimeSavedOnWeatherDelays;
-                return result;
+                return TimeSavedOnProjectInstall + TimeSavedOnScaffoldingMob + TimeSavedOnWeatherDelays;
             }
         }
         
@@ -105,7 +103,7 @@ namespace Portals.ObroLin.Core.SubDomain.Queries.ProjectCalculations
             {
                 try
                 {
-                    var avgWeeklyRevenue = Owner.GetTotalMonthlyLeaseRevenuesFor(ProjectCalculation) / (decimal)4.33;
+                    var avgWeeklyRevenue = Owner.GetTotalMonthlyLeaseRevenuesFor(ProjectCalculation) / 4.33m;
                     var result = avgWeeklyRevenue * TimeSavedOnProjectInstall;
                     var realizationPercentage = RealizationPercentage / 100;
                     result = result * realizationPercentage;
@@ -124,7 +122,7 @@ namespace Portals.ObroLin.Core.SubDomain.Queries.ProjectCalculations
             {
                 try
                 {
-                    var avgWeeklyRevenue = Owner.GetTotalMonthlyLeaseRevenuesFor(ProjectCalculation) / (decimal)4.33;
+                    var avgWeeklyRevenue = Owner.GetTotalMonthlyLeaseRevenuesFor(ProjectCalculation) / 4.33m;
                     var additionalRevenuePerWeek = avgWeeklyRevenue * TimeSavedOnScaffoldingMob;
                     var result = additionalRevenuePerWeek * (RealizationPercentage / 100);
                     return result;
@@ -141,9 +139,7 @@ namespace Portals.ObroLin.Core.SubDomain.Queries.ProjectCalculations
         {
             get
             {
-                var result = SiteAndSub.GetTotalScaffoldingCostEstimate(ProjectCalculation);
-                if (result == null) return null;
-                return (decimal)result;
+                return (decimal?)SiteAndSub.GetTotalScaffoldingCostEstimate(ProjectCalculation);
             }
         }
 
@@ -151,9 +147,7 @@ namespace Portals.ObroLin.Core.SubDomain.Queries.ProjectCalculations
         {
             get
             {
-                var result = GC.GetTotalCostReductionByReducingBids();
-                if (result == null) return null;
-                return (decimal) result;
+                return (decimal?)GC.GetTotalCostReductionByReducingBids();
             }
         }
 
@@ -161,8 +155,7 @@ namespace Portals.ObroLin.Core.SubDomain.Queries.ProjectCalculations
         {
             get
             {
-                var result = GC.GetTotalRFICost();
-                return result;
+                return GC.GetTotalRFICost();
             }
         }
 
