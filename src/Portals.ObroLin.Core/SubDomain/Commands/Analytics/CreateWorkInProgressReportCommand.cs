@@ -14,12 +14,12 @@ namespace Portals.ObroLin.Core.SubDomain.Commands.Analytics
         public string IframeCode { get; set; }
     }
 
-    internal class CreateWorkReportCommandHandler : ICommandHandler<CreateWorkInProgressReportCommand>
+    internal class CreateWorkInProgressReportCommandHandler : ICommandHandler<CreateWorkInProgressReportCommand>
     {
         private readonly IRepository<WorkInProgressReport> _repository;
         private readonly IUnitOfWork _unitOfWork;
 
-        public CreateWorkReportCommandHandler(IRepository<WorkInProgressReport> repository,
+        public CreateWorkInProgressReportCommandHandler(IRepository<WorkInProgressReport> repository,
             IUnitOfWork unitOfWork)
         {
             _repository = repository;

@@ -44,10 +44,10 @@ namespace Portals.ObroLin.Core.SubDomain.Commands.Authentication
             bool currentUserIsAdmin = _currentUserIdentity.HasAnyRole("admin") || _currentUserIdentity.HasAnyRole("engineering-partner");
 
             var state = await _stateRepo.GetByIdAsync(command.Address.StateId);
-            var c = await _countryRepo.GetByIdAsync(command.Address.CountryId);
+            var country = await _countryRepo.GetByIdAsync(command.Address.CountryId);
             var address = new Address(command.Address.Address1, command.Address.Address2, command.Address.Fax, command.Address.Phone, command.Address.CityName,
                 state,
-                c,
+                country,
                 command.Address.ZipCode);
 
             Company company = null;

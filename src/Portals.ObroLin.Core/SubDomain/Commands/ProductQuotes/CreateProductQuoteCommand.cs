@@ -106,9 +106,9 @@ namespace Portals.ObroLin.Core.SubDomain.Commands.ProductQuotes
             await _unitOfWork.SaveChangesAsync();
 
 
-            var employees1 = await _userManager.GetUsersInRoleAsync("admin");
-            var employees2 = await _userManager.GetUsersInRoleAsync("product-lead-manager");
-            var employees = employees1.Concat(employees2);
+            var admins = await _userManager.GetUsersInRoleAsync("admin");
+            var productLeadManagers = await _userManager.GetUsersInRoleAsync("product-lead-manager");
+            var employees = admins.Concat(productLeadManagers);
 
             var tasks = employees.Select(employee => SendEmailTo(GetTemplateValues(productQuote, employee), employee));
 

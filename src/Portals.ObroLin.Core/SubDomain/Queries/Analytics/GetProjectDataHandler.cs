@@ -31,19 +31,19 @@ namespace Portals.ObroLin.Core.SubDomain.Queries.Analytics
             DateTime monthAgo = now.Subtract(TimeSpan.FromDays(30));
             DateTime twentyWeeksAgo = now.Subtract(TimeSpan.FromDays(140));
 
-            var downloads = await _repository.GetAllAsync(ep => ep.CreationDate > yearAgo);
+            var projects = await _repository.GetAllAsync(ep => ep.CreationDate > yearAgo);
 
 
-            var daily = downloads.Where(u => u.CreationDate >= monthAgo)
+            var daily = projects.Where(u => u.CreationDate >= monthAgo)
                 .GroupBy(u => u.CreationDate.Date)
                 .Select(g => new DateListPair<ProjectDto>(g.Key, g.Select(ProjectDto.FromDomain)));
 
-            var weekly = downloads.Where(u => u.CreationDate >= twentyWeeksAgo)
+            var weekly = projects.Where(u => u.CreationDate >= twentyWeeksAgo)
                 .GroupBy(u => u.CreationDate.GetWeekStart())
                 .Select(g => new DateListPair<ProjectDto>(g.Key, g.Select(ProjectDto.FromDomain)));
 
 
-            var monthly = downloads.GroupBy(u => u.CreationDate.GetMonthStart())
+            var monthly = projects.GroupBy(u => u.CreationDate.GetMonthStart())
                 .Select(g => new DateListPair<ProjectDto>(g.Key, g.Select(ProjectDto.FromDomain)));
 
             return new ResultOfDataSpread<ProjectDto>

@@ -19,18 +19,17 @@ namespace Portals.ObroLin.Core.SubDomain.Queries.Products
 
         public async Task<System.Collections.Generic.IEnumerable<ProductDto>> Handle(GetProductsQuery query, CancellationToken cancellationToken)
         {
-            var resultGenerator = await _repository.GetAllAsync();
+            var products = await _repository.GetAllAsync();
             if (query.CategoryId != null)
             {
-                resultGenerator = resultGenerator.Where(
+                products = products.Where(
                     p => p.ProductCategories.Any(
                         pc => pc.ProductCategory.Id == query.CategoryId || pc.ProductCategory.HasParent((Guid)query.CategoryId))
                     );
 
             }
 
-            var result = resultGenerator.Select(ProductDto.FromDomain);
-            return result;
+            return products.Select(ProductDto.FromDomain);
         }
     }
 }

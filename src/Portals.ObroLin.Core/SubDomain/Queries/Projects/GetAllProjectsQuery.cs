@@ -39,8 +39,8 @@ namespace Portals.ObroLin.Core.SubDomain.Queries.Projects
         public static ProjectDto FromDomain(Project project)
         {
             string phone, companyName, lastName, firstName, email;
-            var userMin = project.AssignedTo;
-            if (userMin is null)
+            var assignedTo = project.AssignedTo;
+            if (assignedTo is null)
             {
                 firstName = project.FirstName;
                 lastName = project.LastName;
@@ -49,16 +49,16 @@ namespace Portals.ObroLin.Core.SubDomain.Queries.Projects
                 email = project.Email;
             }else
             {
-                firstName = userMin.FirstName;
-                lastName = userMin.LastName;
-                phone = userMin.PhoneNumber;
-                companyName = userMin.Company?.Name;
-                email = userMin.Email;
+                firstName = assignedTo.FirstName;
+                lastName = assignedTo.LastName;
+                phone = assignedTo.PhoneNumber;
+                companyName = assignedTo.Company?.Name;
+                email = assignedTo.Email;
             }
             return new ProjectDto
             {
                 Id = project.Id,
-                AssignedTo = MiniUserDto.FromDomain(userMin),
+                AssignedTo = MiniUserDto.FromDomain(assignedTo),
                 OtherAssignees = project.OtherAssignees.Select(ProjectAssigneeDto.FromDomain),
                 CompanyName = companyName,
                 LastName = lastName,
