@@ -56,7 +56,7 @@ namespace Portals.ObroLin.Core.DetailLibrary.Entities
             Number = number;
             Name = name;
             File = file;
-            Thumbnail = thumbnail; ;
+            Thumbnail = thumbnail;
             SetCategories(categories);
         }
 

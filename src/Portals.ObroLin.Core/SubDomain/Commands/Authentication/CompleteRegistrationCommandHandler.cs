@@ -78,7 +78,7 @@ namespace Portals.ObroLin.Core.SubDomain.Commands.Authentication
 
                 if (project != null)
                 {
-                    invitaion = project.Token == command.Token ? (IUserInvitation)project : project.OtherAssignees.First(ass => ass.Token == command.Token);
+                    invitaion = project.Token == command.Token ? project : project.OtherAssignees.First(ass => ass.Token == command.Token);
                 }
             }
 

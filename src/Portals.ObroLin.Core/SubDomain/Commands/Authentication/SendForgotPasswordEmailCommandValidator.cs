@@ -15,7 +15,7 @@ namespace Portals.ObroLin.Core.SubDomain.Commands.Authentication
         {
             this.userManager = userManager;
 
-            RuleFor(@_ => @_.Email).MustAsync(MatchExistingAccount).WithMessage("Email doesn't match an existing account.");
+            RuleFor(_ => _.Email).MustAsync(MatchExistingAccount).WithMessage("Email doesn't match an existing account.");
         }
 
         private async Task<bool> MatchExistingAccount(SendForgotPasswordEmailCommand command, string email, CancellationToken arg2)

@@ -42,9 +42,9 @@ namespace Portals.ObroLin.Core.SubDomain.Commands.Companies
 
         public async Task<CommandResult> Handle(DeleteCompanyCommand command, CancellationToken cancellationToken)
         {
-            var validator = new DeleteCompanyCommandValidator(_repository)
-;                           var result = validator.Validate(command);
-                            if (!result.IsValid)
+            var validator = new DeleteCompanyCommandValidator(_repository);
+            var result = validator.Validate(command);
+            if (!result.IsValid)
             {
                 return CommandResult.Failure(result.Errors.Select(e => e.ErrorMessage));
             }

@@ -30,7 +30,7 @@ namespace Portals.ObroLin.Core.SubDomain.Queries.Analytics
             var monthAgo = now.Subtract(TimeSpan.FromDays(30));
             var twentyWeeksAgo = now.Subtract(TimeSpan.FromDays(140));
 
-            var result = await _repository.GetAllAsync(ep => ep.CreationDate > (yearAgo));
+            var result = await _repository.GetAllAsync(ep => ep.CreationDate > yearAgo);
             return new ResultOfDataSpread<EngineeringProposalDto>
             {
                 Daily = result
@@ -42,7 +42,7 @@ namespace Portals.ObroLin.Core.SubDomain.Queries.Analytics
                             .Select(g => new DateListPair<EngineeringProposalDto>(g.Key, g.Select(EngineeringProposalDto.FromDomain))),
                 Monthly = result.GroupBy(u => u.CreationDate.GetMonthStart())
                             .Select(g => new DateListPair<EngineeringProposalDto>(g.Key, g.Select(EngineeringProposalDto.FromDomain))),
-        };
+            };
         }
     }
 }

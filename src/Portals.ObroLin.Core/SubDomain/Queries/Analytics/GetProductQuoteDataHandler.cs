@@ -32,7 +32,7 @@ namespace Portals.ObroLin.Core.SubDomain.Queries.Analytics
             var monthAgo = now.Subtract(TimeSpan.FromDays(30));
             var twentyWeeksAgo = now.Subtract(TimeSpan.FromDays(140));
 
-            var result = await _repository.GetAllAsync(ep => ep.CreationDate > (yearAgo));
+            var result = await _repository.GetAllAsync(ep => ep.CreationDate > yearAgo);
             return new ResultOfDataSpread<ProductQuoteDto>
             {
                 Daily = result

@@ -65,7 +65,7 @@ namespace Portals.ObroLin.Core.SubDomain.Queries.Authentication
                 Project invitationProject = await _projectsRepository.GetFirstOrDefaultAsync(i => i.Token == query.Token || i.OtherAssignees.Any(ass => ass.Token == query.Token));
 
                 if (invitationProject != null)
-                    invitaion = invitationProject.Token == query.Token ? invitationProject as IUserInvitation : invitationProject.OtherAssignees.First(ass => ass.Token == query.Token) as IUserInvitation;
+                    invitaion = invitationProject.Token == query.Token ? invitationProject : invitationProject.OtherAssignees.First(ass => ass.Token == query.Token);
 
 
             }
