@@ -89,15 +89,15 @@ namespace Portals.ObroLin.Core.ProjectCalcuations
             {
                 var numberOfKeys = pc.GCSection.NumberOfUnitsOrKeys.Value;
                 var avgDailyRate = AvgDailyRate.Value;
-                var cal = numberOfKeys * avgDailyRate;
+                var fullRevenuePerDay = numberOfKeys * avgDailyRate;
 
-                if (cal == default(int))
+                if (fullRevenuePerDay == default(int))
                 {
                     return null;
                 }
 
                 double occupancyRate = (double)OccupancyRate.Value / 100;
-                return (int)(occupancyRate * cal).Value;
+                return (int)(occupancyRate * fullRevenuePerDay).Value;
             }
             catch (Exception)
             {
