@@ -149,11 +149,13 @@ namespace Portals.ObroLin.Tests
             (await admin.PostAsync($"/api/users/{id}/deactivate", null)).EnsureSuccessStatusCode();
             var disabledLogin = await _factory.CreateClient().PostJson("/api/auth/login", new { email = "editor@users.test", password = "Editor#2026" });
             (await admin.PostAsync($"/api/users/{id}/activate", null)).EnsureSuccessStatusCode();
+            var unknownActivated = await admin.PostAsync($"/api/users/{Guid.NewGuid()}/activate", null);
 
             Assert.Equal(HttpStatusCode.BadRequest, duplicate.StatusCode);
             Assert.Contains("Email is already in use for another account.", await duplicate.Content.ReadAsStringAsync());
             Assert.Equal(HttpStatusCode.OK, updated.StatusCode);
             Assert.Equal(HttpStatusCode.Unauthorized, disabledLogin.StatusCode);
+            Assert.Contains("Id doesn't match an existing account.", await unknownActivated.Content.ReadAsStringAsync());
             var editors = await admin.GetJson("/api/users?role=detail-library-editor");
             var editor = editors.EnumerateArray().Single(u => u.GetProperty("id").GetGuid() == id);
             Assert.Equal("Eda", editor.GetProperty("firstName").GetString());
@@ -165,6 +167,7 @@ namespace Portals.ObroLin.Tests
             var mini = await admin.GetJson("/api/users/mini?value=eda");
             Assert.Equal("Eda Editor", mini.EnumerateArray().Single().GetProperty("fullName").GetString());
             Assert.Contains((await admin.GetJson("/api/users/mini")).EnumerateArray(), u => u.GetProperty("fullName").GetString() == "Eda Editor");
+            Assert.Contains((await admin.GetJson("/api/users/mini?role=partner")).EnumerateArray(), u => u.GetProperty("fullName").GetString() == "Eda Editor");
             (await admin.PutJson("/api/users", new { id, firstName = "Eda", lastName = "Editor", email = "editor@users.test", isAdmin = true, isEnabled = true, otherRoles = new string[0], address = Portal.Address })).EnsureSuccessStatusCode();
             Assert.Empty((await admin.GetJson($"/api/users?companyId={affiliate}&companyType=Affiliate")).EnumerateArray());
             await _factory.SignedInClient("editor@users.test", "Editor#2026");

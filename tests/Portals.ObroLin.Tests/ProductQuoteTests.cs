@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text.Json;
@@ -36,6 +37,9 @@ namespace Portals.ObroLin.Tests
         {
             var (panel, trim) = await StoreProducts();
             var admin = await _factory.SignedInClient();
+            var leadCompany = await Portal.CreateCompany(admin, "Quote Lead Co", "Affiliate");
+            var lead = await Portal.CreateUser(admin, "lead@quote.test", leadCompany);
+            (await admin.PutJson("/api/users", new { id = lead, firstName = "First", lastName = "lead", email = "lead@quote.test", companyId = leadCompany, isEnabled = true, isAdmin = true, otherRoles = new[] { "product-lead-manager" }, address = Portal.Address })).EnsureSuccessStatusCode();
 
             var created = await _factory.CreateClient().PostJson("/api/product-quotes", new
             {
@@ -57,6 +61,7 @@ namespace Portals.ObroLin.Tests
             Assert.Equal("Quoted", quote.GetProperty("status").GetString());
             Assert.Equal(9800m, quote.GetProperty("quoteAmount").GetDecimal());
             await _factory.WaitForMail("dee@quote.test", "Product Quote Request Accepted", "auth/complete-registration/");
+            Assert.Single(Directory.GetFiles(_factory.MailDirectory).Select(File.ReadAllText), m => m.Contains("<lead@quote.test>") && m.Contains("Dee Ray"));
         }
 
         [Fact]

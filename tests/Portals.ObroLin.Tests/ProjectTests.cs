@@ -31,7 +31,7 @@ namespace Portals.ObroLin.Tests
             Assert.Equal(HttpStatusCode.OK, created.StatusCode);
             await _factory.WaitForMail("bo@project.test", "New Project Assigned to your Email at ObroLin Portal", "auth/complete-registration/");
             await _factory.WaitForMail("cy@project.test", "New Project Assigned to your Email at ObroLin Portal", "auth/complete-registration/");
-            await _factory.WaitForMail("member@project.test", "New Project Assigned to your Email at ObroLin Portal");
+            await _factory.WaitForMail("member@project.test", "New Project Assigned to your Email at ObroLin Portal", "View Project");
             var memberClient = await _factory.SignedInClient("member@project.test", "Member#2026");
             var memberProjects = await memberClient.GetJson("/api/projects");
             var project = memberProjects.EnumerateArray().Single();

@@ -46,6 +46,7 @@ namespace Portals.ObroLin.Tests
 
             (await admin.PostJson("/api/analytics/wip-reports", new { iframeCode = "<iframe src=\"https://bi.example/r/1\"></iframe>" })).EnsureSuccessStatusCode();
             (await admin.PostJson("/api/analytics/wip-reports", new { iframeCode = "<iframe src=\"https://bi.example/r/2\" width=\"640\"></iframe>" })).EnsureSuccessStatusCode();
+            var wrapped = await admin.PostJson("/api/analytics/wip-reports", new { iframeCode = "<div><iframe src=\"https://bi.example/r/3\"></iframe></div>" });
 
             var reports = (await admin.GetJson("/api/analytics/wip-reports")).EnumerateArray().ToList();
             var first = reports.Single(r => r.GetProperty("src").GetString() == "https://bi.example/r/1");
@@ -53,6 +54,7 @@ namespace Portals.ObroLin.Tests
             Assert.Equal("<iframe src=\"https://bi.example/r/1\" width=\"1024\" height=\"768\"></iframe>", first.GetProperty("iframeCode").GetString());
             Assert.Contains("width=\"640\" height=\"768\"", second.GetProperty("iframeCode").GetString());
             Assert.True(reports.IndexOf(second) < reports.IndexOf(first));
+            Assert.Contains("Code doesn't hold an iframe.", await wrapped.Content.ReadAsStringAsync());
 
             (await admin.DeleteAsync($"/api/analytics/wip-reports/{first.GetProperty("id").GetGuid()}")).EnsureSuccessStatusCode();
 

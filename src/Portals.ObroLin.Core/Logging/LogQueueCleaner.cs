@@ -52,17 +52,37 @@ namespace Portals.ObroLin.Core.Logging
                 var logsRepository = scope.ServiceProvider.GetRequiredService<IRepository<LogEntry>>();
                 var historyRepository = scope.ServiceProvider.GetRequiredService<IRepository<AutoHistoryEntry>>();
 
-                foreach (var entry in _logsQueue.DequeueAllLogEntries())
+                var logEntries = _logsQueue.DequeueAllLogEntries();
+                var autoHistoryEntries = _logsQueue.DequeueAllAutoHistoryEntries();
+
+                foreach (var entry in logEntries)
                 {
                     logsRepository.Add(entry);
                 }
 
-                foreach (var entry in _logsQueue.DequeueAllAutoHistoryEntries())
+                foreach (var entry in autoHistoryEntries)
                 {
                     historyRepository.Add(entry);
                 }
 
-                await scope.ServiceProvider.GetRequiredService<IUnitOfWork>().SaveChangesAsync();
+                try
+                {
+                    await scope.ServiceProvider.GetRequiredService<IUnitOfWork>().SaveChangesAsync();
+                }
+                catch
+                {
+                    foreach (var entry in logEntries)
+                    {
+                        _logsQueue.EnqueueLogEntry(entry);
+                    }
+
+                    foreach (var entry in autoHistoryEntries)
+                    {
+                        _logsQueue.EnqueueAutoHistoryEntry(entry);
+                    }
+
+                    throw;
+                }
             }
         }
     }

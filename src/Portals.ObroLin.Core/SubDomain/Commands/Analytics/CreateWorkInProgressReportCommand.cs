@@ -29,6 +29,10 @@ namespace Portals.ObroLin.Core.SubDomain.Commands.Analytics
         public async Task<CommandResult> Handle(CreateWorkInProgressReportCommand command, CancellationToken cancellationToken)
         {
             WorkInProgressReport report = GetReportFromCode(command.IframeCode);
+            if (report == null)
+            {
+                return CommandResult.Failure(new[] { "Code doesn't hold an iframe." });
+            }
 
             _repository.Add(report);
 
@@ -41,8 +45,12 @@ namespace Portals.ObroLin.Core.SubDomain.Commands.Analytics
         {
             var doc = new HtmlDocument();
 
-            doc.LoadHtml(iframeCode);
+            doc.LoadHtml(iframeCode ?? string.Empty);
             HtmlNode iframe = doc.DocumentNode.SelectSingleNode("iframe");
+            if (iframe == null)
+            {
+                return null;
+            }
             HtmlAttribute width = iframe.Attributes["width"];
             HtmlAttribute height = iframe.Attributes["height"];
             HtmlAttribute src = iframe.Attributes["src"];

@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Identity;
 using Portals.ObroLin.Core.Authentication.Entities;
 using Portals.ObroLin.SharedKernel.CQRS;
 using Portals.ObroLin.SharedKernel.Domain.CQRS;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -20,8 +21,16 @@ namespace Portals.ObroLin.Core.SubDomain.Commands.Authentication
         public async Task<CommandResult> Handle(ActivateUserCommand request, CancellationToken cancellationToken)
         {
             var user = await _userManager.FindByIdAsync(request.Id.ToString());
+            if (user == null)
+            {
+                return CommandResult.Failure(new[] { "Id doesn't match an existing account." });
+            }
             user.IsEnabled = true;
-            await _userManager.UpdateAsync(user);
+            var result = await _userManager.UpdateAsync(user);
+            if (!result.Succeeded)
+            {
+                return CommandResult.Failure(result.Errors.Select(e => e.Description));
+            }
             return CommandResult.Success();
         }
     }

@@ -4,6 +4,7 @@ using Microsoft.AspNetCore.Identity;
 using Portals.ObroLin.Core.Authentication.Entities;
 using Portals.ObroLin.SharedKernel.CQRS;
 using Portals.ObroLin.SharedKernel.Domain.CQRS;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Threading;
 using System.Threading.Tasks;
@@ -22,8 +23,16 @@ namespace Portals.ObroLin.Core.SubDomain.Commands.Authentication
         public async Task<CommandResult> Handle(DeactivateUserCommand request, CancellationToken cancellationToken)
         {
             var user = await _userManager.FindByIdAsync(request.Id.ToString());
+            if (user == null)
+            {
+                return CommandResult.Failure(new[] { "Id doesn't match an existing account." });
+            }
             user.IsEnabled = false;
-            await _userManager.UpdateAsync(user);
+            var result = await _userManager.UpdateAsync(user);
+            if (!result.Succeeded)
+            {
+                return CommandResult.Failure(result.Errors.Select(e => e.Description));
+            }
             return CommandResult.Success();
         }
     }

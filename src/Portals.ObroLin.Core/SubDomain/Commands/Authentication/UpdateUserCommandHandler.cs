@@ -99,7 +99,10 @@ namespace Portals.ObroLin.Core.SubDomain.Commands.Authentication
                 var toBeAdded = roles.Where(r => !userRoles.Contains(r));
 
                 identityResult = await _userManager.RemoveFromRolesAsync(user, toBeRemoved);
-                identityResult = await _userManager.AddToRolesAsync(user, toBeAdded);
+                if (identityResult.Succeeded)
+                {
+                    identityResult = await _userManager.AddToRolesAsync(user, toBeAdded);
+                }
             }
 
             if (!identityResult.Succeeded)

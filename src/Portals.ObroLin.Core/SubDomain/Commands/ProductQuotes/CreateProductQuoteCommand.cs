@@ -108,7 +108,7 @@ namespace Portals.ObroLin.Core.SubDomain.Commands.ProductQuotes
 
             var admins = await _userManager.GetUsersInRoleAsync("admin");
             var productLeadManagers = await _userManager.GetUsersInRoleAsync("product-lead-manager");
-            var employees = admins.Concat(productLeadManagers);
+            var employees = admins.Concat(productLeadManagers).DistinctBy(employee => employee.Id);
 
             var tasks = employees.Select(employee => SendEmailTo(GetTemplateValues(productQuote, employee), employee));
 

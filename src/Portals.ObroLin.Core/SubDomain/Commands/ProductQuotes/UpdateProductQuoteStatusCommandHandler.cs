@@ -38,6 +38,7 @@ namespace Portals.ObroLin.Core.SubDomain.Commands.ProductQuotes
         public async Task<CommandResult> Handle(UpdateProductQuoteStatusCommand command, CancellationToken cancellationToken)
         {
             ProductQuote productQuote = await _repository.GetByIdAsync(command.Id);
+            var emailRequired = false;
 
             switch (command.Status)
             {
@@ -45,15 +46,14 @@ namespace Portals.ObroLin.Core.SubDomain.Commands.ProductQuotes
                     productQuote.PutQuoteOnHold();
                     break;
                 case ProductQuoteStatus.Quoted:
-                    {
-                        productQuote.Quote(out var emailRequired, command.QuoteAmount);
-                        if (emailRequired)
-                            await SendNotificationEmail(productQuote);
-                    }
+                    productQuote.Quote(out emailRequired, command.QuoteAmount);
                     break;
             }
 
             await _unitOfWork.SaveChangesAsync();
+
+            if (emailRequired)
+                await SendNotificationEmail(productQuote);
 
             return CommandResult.Success();
         }

@@ -97,11 +97,13 @@ namespace Portals.ObroLin.Core.SubDomain.Commands.Projects
                 {
                     userEmail = otherAssignee.Email;
                     userLastName = otherAssignee.LastName;
+                    templateName = "new_project_NU";
                 }
                 else
                 {
                     userEmail = otherAssignee.User.Email;
                     userLastName = otherAssignee.User.LastName;
+                    templateName = "new_project_EU";
                 }
 
                 await SendEmail(GetTemplateValues(otherAssignee, newProject.Id), userEmail, userLastName, templateName);

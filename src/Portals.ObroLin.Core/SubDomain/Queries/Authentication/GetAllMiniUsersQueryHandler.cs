@@ -53,6 +53,9 @@ namespace Portals.ObroLin.Core.SubDomain.Queries.Authentication
                     case "investor":
                         users = await _userRepository.GetAllAsync(u => u.IsInvestor);
                         break;
+                    default:
+                        users = await _userRepository.GetAllAsync();
+                        break;
                 }
             }
 
